@@ -96,6 +96,60 @@ namespace QuareRia.Runtime
 
     /// <inheritdoc />
     /// <summary>
+    /// Data item attribute
+    /// </summary>
+    internal class DataItemAttribute : BaseDataItemAttribute
+    {
+        /// <summary>
+        /// Constructor for data item attribute
+        /// </summary>
+        /// <param name="label"></param>
+        /// <param name="symbol"></param>
+        public DataItemAttribute(string label, string symbol) : base(label, symbol)
+        {
+        }
+
+        /// <summary>
+        /// Constructor for data item attribute with multiplier, digits and units
+        /// </summary>
+        /// <param name="label"></param>
+        /// <param name="symbol"></param>
+        /// <param name="multiplier"></param>
+        /// <param name="digits"></param>
+        /// <param name="unit"></param>
+        public DataItemAttribute(string label, string symbol, double multiplier, int digits, string unit = "") : base(label, symbol, multiplier, digits, unit)
+        {
+        }
+
+        /// <summary>
+        /// Constructor for data item attribute with format and count
+        /// </summary>
+        /// <param name="label"></param>
+        /// <param name="symbol"></param>
+        /// <param name="format"></param>
+        /// <param name="count"></param>
+        public DataItemAttribute(string label, string symbol, TOIItemFormat format, int count) : base(label, symbol)
+        {
+            Format = format;
+            Count = count;
+        }
+
+        /// <summary>
+        /// Constructor for data item attribute with format, data type and count
+        /// </summary>
+        /// <param name="label"></param>
+        /// <param name="symbol"></param>
+        /// <param name="format"></param>
+        /// <param name="datatype"></param>
+        /// <param name="count"></param>
+        public DataItemAttribute(string label, string symbol, TOIItemFormat format, TOIItemDataType datatype, int count = 1) : this(label, symbol, format, count)
+        {
+            DataType = datatype;
+        }
+    }
+
+    /// <inheritdoc />
+    /// <summary>
     /// Data item array attribute
     /// </summary>
     internal class DataItemArrayAttribute : Attribute

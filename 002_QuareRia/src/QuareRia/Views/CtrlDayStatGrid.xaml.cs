@@ -6,7 +6,7 @@ using OxyPlot.Axes;
 using OxyPlot.Series;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using QuareRia.Runtime.DataItems;
+using static QuareRia.Runtime.DataItems;
 using static QuareRia.Runtime.DataItemExtensions;
 using ResourceLib;
 using QuareRia.Runtime;

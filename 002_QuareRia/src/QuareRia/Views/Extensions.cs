@@ -6,7 +6,7 @@ using ResourceLib;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QuareRia.Runtime.DataItems;
+using static QuareRia.Runtime.DataItems;
 using Xamarin.Forms;
 using QuareRia.Runtime;
 
@@ -54,14 +54,10 @@ namespace QuareRia.Views
             Func<double, string> CreateValueStr = (value) => { return value > 0.001 ? string.Format(FmtString, value) : ""; };
             // Slice indices must match the order set in AddPieChartSlices: 0 LT, 1 HT, 2 self
             // consumption, 3 gray remainder.
-            series.Slices[3].Value = totalLeft;
-            series.Slices[3].Label = "";
-            series.Slices[2].Value = currentPhase.SelfConsumption; // Selbstverbrauch
-            series.Slices[2].Label = CreateValueStr(series.Slices[2].Value);
-            series.Slices[1].Value = currentPhase.ConsumptionHT.GetValueFinal(); // NS
-            series.Slices[1].Label = CreateValueStr(series.Slices[1].Value);
-            series.Slices[0].Value = currentPhase.ConsumptionLT.GetValueFinal(); // NSR
-            series.Slices[0].Label = CreateValueStr(series.Slices[0].Value);
+            series.SetSlice(3, totalLeft, "");
+            series.SetSlice(2, currentPhase.SelfConsumption, CreateValueStr(currentPhase.SelfConsumption)); // Selbstverbrauch
+            series.SetSlice(1, currentPhase.ConsumptionHT.GetValueFinal(), CreateValueStr(currentPhase.ConsumptionHT.GetValueFinal())); // NS
+            series.SetSlice(0, currentPhase.ConsumptionLT.GetValueFinal(), CreateValueStr(currentPhase.ConsumptionLT.GetValueFinal())); // NSR
         }
 
         public static void UpdateDayBarChart(PlotModel model, List<ColumnItem> items, PhaseStat currentPhase, PhaseStat[] phases)
@@ -120,10 +116,19 @@ namespace QuareRia.Views
         /// </summary>
         public static void AddPieChartSlices(this PieSeries series)
         {
-            series.Slices.Add(new PieSlice() { Value = 0.0, Fill = Utils.ColorStatsConsLT.ToOxyColor() });
-            series.Slices.Add(new PieSlice() { Value = 0.0, Fill = Utils.ColorStatsConsHT.ToOxyColor() });
-            series.Slices.Add(new PieSlice() { Value = 0.0, Fill = Utils.ColorStatsConsSelf.ToOxyColor() }); // Self consumption
-            series.Slices.Add(new PieSlice() { Value = 1.0, Fill = Xamarin.Forms.Color.LightGray.ToOxyColor() }); // Rest: Gray
+            series.Slices.Add(new PieSlice("", 0.0) { Fill = Utils.ColorStatsConsLT.ToOxyColor() });
+            series.Slices.Add(new PieSlice("", 0.0) { Fill = Utils.ColorStatsConsHT.ToOxyColor() });
+            series.Slices.Add(new PieSlice("", 0.0) { Fill = Utils.ColorStatsConsSelf.ToOxyColor() }); // Self consumption
+            series.Slices.Add(new PieSlice("", 1.0) { Fill = Xamarin.Forms.Color.LightGray.ToOxyColor() }); // Rest: Gray
+        }
+
+        /// <summary>
+        /// A slice's value and label are fixed when it is made, so the slice at the index is
+        /// replaced by one with the same fill.
+        /// </summary>
+        internal static void SetSlice(this PieSeries series, int index, double value, string label)
+        {
+            series.Slices[index] = new PieSlice(label, value) { Fill = series.Slices[index].Fill };
         }
 
         public static void DrawLabel(this IRenderContext rc, ScreenPoint pt, string text, double fontSize, string font, double weight)

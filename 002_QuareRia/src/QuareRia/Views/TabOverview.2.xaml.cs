@@ -1,7 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using QuareRia.Common;
-using QuareRia.Services;
 using ResourceLib;
 using QuareRia.Views.CarouselFixup;
 
@@ -9,6 +7,14 @@ namespace QuareRia.Views
 {
     public partial class TabOverview : CarouselFixup.TabBaseClass
     {
+        private Grid GridPhases, GridOutputs, GridAndi, GridStates, GridDQ, GridOther;
+        private Label LabPowerL1, LabPowerL2, LabPowerL3, LabPowerSum, LabVoltageL1;
+        private Label LabIconErrVoltage, LabIconErrVoltageValueL1, LabIconErrTemp, LabIconErrDCOverload;
+        private Label LabIconInfoLowTariff, LabIconInfoSummerTime, LabIconInfoCombi, LabIconInfoOutTest, LabIconInfoGateway;
+        private Label LabDQ1Title, LabDQ2Title, LabDQ3Title, LabDQ4Title, LabDQ1, LabDQ2, LabDQ3, LabDQ4;
+        private Label LabObjectName, LabDateTime, LabSunrise, LabSerial, LabFirmware;
+        private readonly IValueConverter outputEnergyTo2ColorsConverter = new ValueTo2ColorsConverter();
+
         /// <summary>
         /// Builds the tab in code; every group's row count must match the highest row index used
         /// plus one, because rows added past the defined count get no Auto height.
@@ -22,11 +28,11 @@ namespace QuareRia.Views
             GridPhases = CreateGroupGrid(6, star, GridLength.Auto);
             GridPhases.Children.Add(CreateGroupTitle(Loc.meas));
             LabPowerL1 = CreateStyledLabel("dataViewValueStyle");
-            AddTitleRow(GridPhases, 1, CreateTitleLabel(TitlePhaseL1), LabPowerL1);
+            AddTitleRow(GridPhases, 1, CreateTitleLabel(TabStats.TitlePhasesL1), LabPowerL1);
             LabPowerL2 = CreateStyledLabel("dataViewValueStyle");
-            AddTitleRow(GridPhases, 2, CreateTitleLabel(TitlePhaseL2), LabPowerL2);
+            AddTitleRow(GridPhases, 2, CreateTitleLabel(TabStats.TitlePhasesL2), LabPowerL2);
             LabPowerL3 = CreateStyledLabel("dataViewValueStyle");
-            AddTitleRow(GridPhases, 3, CreateTitleLabel(TitlePhaseL3), LabPowerL3);
+            AddTitleRow(GridPhases, 3, CreateTitleLabel(TabStats.TitlePhasesL3), LabPowerL3);
             LabPowerSum = CreateStyledLabel("dataViewValueStyle");
             AddTitleRow(GridPhases, 4, CreateTitleLabel(Loc.power_sum), LabPowerSum);
             LabVoltageL1 = CreateStyledLabel("dataViewValueStyle");
@@ -140,7 +146,7 @@ namespace QuareRia.Views
             var label = new Label { Style = FindStyle("dataViewGroupTitleStyle") };
             // The title text is bound as a constant source so the converter can adjust it; the
             // label always spans both columns.
-            label.SetBinding(Label.TextProperty, new Binding(".", converter: new TrimColonConverter(), source: text));
+            label.SetBinding(Label.TextProperty, new Xamarin.Forms.Binding(".", converter: new TrimColonConverter(), source: text));
             Grid.SetRow(label, 0);
             Grid.SetColumnSpan(label, 2);
             return label;
@@ -168,7 +174,7 @@ namespace QuareRia.Views
             if (wordWrap)
                 label.LineBreakMode = LineBreakMode.WordWrap;
             // The AddColonConverter is applied to the constant source text in the same way.
-            label.SetBinding(Label.TextProperty, new Binding(".", converter: new AddColonConverter(), source: text));
+            label.SetBinding(Label.TextProperty, new Xamarin.Forms.Binding(".", converter: new AddColonConverter(), source: text));
             return label;
         }
 

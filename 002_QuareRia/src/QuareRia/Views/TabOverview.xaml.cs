@@ -2,10 +2,8 @@ using OI_Runtime;
 using ResourceLib;
 using System;
 using System.Collections.Generic;
-using QuareRia.Resources;
 using QuareRia.Runtime;
 using QuareRia.Views.CarouselFixup;
-using QuareRia.Views.Popups;
 using Xamarin.Forms;
 
 namespace QuareRia.Views
