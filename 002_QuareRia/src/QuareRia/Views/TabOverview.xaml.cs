@@ -77,7 +77,7 @@ namespace QuareRia.Views
 			};
 
 			// input function handlers
-			for (var i = 0; i < DI.InputFunction.Length; i++)
+			for (var i = 3; i < DI.InputFunction.Length; i++)
 			{
 				// Each input's function decides whether it shows power or temperature and whether
 				// its energy label is visible.
