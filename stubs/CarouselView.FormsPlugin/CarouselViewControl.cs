@@ -39,6 +39,22 @@ namespace CarouselView.FormsPlugin.Abstractions
             set => SetValue(ItemsSourceProperty, value);
         }
 
+        /// <summary>
+        /// Like the real control once its native pager is laid out, the shown position is
+        /// announced again on the first layout, after the page has subscribed.
+        /// </summary>
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            base.OnSizeAllocated(width, height);
+            if (!laidOut && width > 0 && ItemsSource != null)
+            {
+                laidOut = true;
+                PositionSelected?.Invoke(this, new PositionSelectedEventArgs { NewValue = Position });
+            }
+        }
+
+        bool laidOut;
+
         void ShowPosition()
         {
             if (ItemsSource == null || Position < 0 || Position >= ItemsSource.Count)

@@ -97,7 +97,20 @@ namespace AndroidLauncher
         {
             if (MainPage == null) return;
             foreach (var page in new[] { MainPage }.Concat(MainPage.Navigation.ModalStack))
+            {
+                EnablePlatform(page);
                 if (page.Bounds != Screen) page.Layout(Screen);
+            }
+        }
+
+        /// <summary>
+        /// Xamarin.Forms lays out and measures only elements that a platform renderer has taken
+        /// on; here every element of the page counts as rendered.
+        /// </summary>
+        static void EnablePlatform(Element root)
+        {
+            foreach (var element in new[] { root }.Concat(((IElementController)root).Descendants()).OfType<VisualElement>())
+                element.IsPlatformEnabled = true;
         }
 
         //
