@@ -1,6 +1,5 @@
 using System.Linq;
 using OxyPlot.Series;
-using QuareRia.Runtime;
 using QuareRia.Views;
 using Xunit;
 
@@ -11,9 +10,7 @@ namespace QuareRia.Tests
         [Fact]
         public void DayPieShowsConsumptionSlicesAndGrayRemainderOfTheTotal()
         {
-            var commManager = new CommManager();
-            Assert.True(commManager.InitializeRuntime(name => $"lib{name}.so"));
-            commManager.BuildDataItems(true);
+            var commManager = CommManagerTests.CreateCommManager();
             var phase = commManager.Items.StatDayPhase[0];
             var total = commManager.Items.StatDayPhase[3];
             // raw day energies are 0.01 W·s: 360000 is 1 kWh

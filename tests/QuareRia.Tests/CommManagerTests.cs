@@ -19,7 +19,7 @@ namespace QuareRia.Tests
 ";
 
         /// <summary>Made and set up the way App.InitializeCommManager does.</summary>
-        static CommManager CreateCommManager()
+        internal static CommManager CreateCommManager()
         {
             var commManager = new CommManager();
             Assert.True(commManager.InitializeRuntime(name => $"lib{name}.so"));
