@@ -93,6 +93,8 @@ namespace QuareRia.Tests
             Assert.Equal(TOIItemFormat.oidfAscii, items.Description.Format);
             Assert.Equal(TOIItemDataType.oidtU8, items.Description.DataType);
             Assert.Equal(16, items.Description.Count);
+            Assert.Equal(TOIItemDataType.oidtU8, items.OutputName[2].DataType);
+            Assert.Equal(16, items.OutputName[2].Count);
             Assert.Equal(TOIItemFormat.oidfHex, items.SerialNumber.Format);
             Assert.Equal(TOIItemDataType.oidtI32, items.SerialNumber.DataType);
             Assert.Equal(0.01, items.PowerL1.Multiplier);

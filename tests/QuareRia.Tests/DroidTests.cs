@@ -242,6 +242,14 @@ namespace QuareRia.Tests
         }
 
         [Fact]
+        public void DateTimeShowsTheMonthsLastDayWhileTheMonthIsAheadOfTheDay()
+        {
+            app.SetValues("../src/control.c@s.wYear 2026\n../src/control.c@s.yMonth 4\n../src/control.c@s.yDay 31\n../src/control.c@s.yHour 12");
+            var expected = new DateTime(2026, 4, 30, 12, 0, 0).ToString("G");
+            Assert.True(app.Until(() => DroidApp.Text("LabDateTime") == expected), DroidApp.Text("LabDateTime"));
+        }
+
+        [Fact]
         public void Outputs9To14FollowEncPresentInBothTabs()
         {
             Assert.Contains("labOutputPowerValues[8]", app.Show());

@@ -203,8 +203,6 @@ namespace QuareRia.Runtime
         public DataItemArrayAttribute(int itemCount, string label, string symbol, TOIItemFormat format, int count)
         {
             ItemCount = itemCount;
-            // The format and count given here are stored on baseAttribute but are not copied to
-            // each item by GetBaseAttributeForIndex.
             baseAttribute = new DataItemAttribute(label, symbol, format, count);
         }
 
@@ -220,9 +218,6 @@ namespace QuareRia.Runtime
         public DataItemArrayAttribute(int itemCount, string label, string symbol, TOIItemFormat format, TOIItemDataType datatype, int count)
         {
             ItemCount = itemCount;
-            // Only the label, symbol, multiplier, digits, format and units reach the per-index
-            // attribute. The data type and count passed here are dropped, so array items get the
-            // base defaults of I16 and a count of 1.
             baseAttribute = new DataItemAttribute(label, symbol, format, datatype, count);
         }
 
@@ -242,6 +237,8 @@ namespace QuareRia.Runtime
                 Multiplier = baseAttribute.Multiplier,
                 Digits = baseAttribute.Digits,
                 Format = baseAttribute.Format,
+                DataType = baseAttribute.DataType,
+                Count = baseAttribute.Count,
                 Units = baseAttribute.Units
             };
             return baseItemAttribute;
@@ -299,6 +296,8 @@ namespace QuareRia.Runtime
                 Multiplier = baseAttribute.Multiplier,
                 Digits = baseAttribute.Digits,
                 Format = baseAttribute.Format,
+                DataType = baseAttribute.DataType,
+                Count = baseAttribute.Count,
                 Units = baseAttribute.Units
             };
             return baseItemAttribute;

@@ -305,8 +305,11 @@ namespace QuareRia.Views
 		void DateTimeUpdateHandler(OIDataItem item)
 		{
 			// Unread fields are 0. Clamping year, month and day gives 1/1/2000 instead of an
-			// exception, but hour, minute and second are not clamped and must be in range.
-			var dateTime = new DateTime(Math.Max(2000, (int)DI.TimeYear.ValueAsInt), Math.Max(1, (int)DI.TimeMonth.ValueAsInt), Math.Max(1, (int)DI.TimeDay.ValueAsInt), (int)DI.TimeHour.ValueAsInt, (int)DI.TimeMinute.ValueAsInt, (int)DI.TimeSecond.ValueAsInt);
+			// exception, and a day past the month's end (the month updated before the day) gives
+			// the month's last day; hour, minute and second are not clamped and must be in range.
+			var year = Math.Max(2000, (int)DI.TimeYear.ValueAsInt);
+			var month = Math.Max(1, (int)DI.TimeMonth.ValueAsInt);
+			var dateTime = new DateTime(year, month, Math.Min(DateTime.DaysInMonth(year, month), Math.Max(1, (int)DI.TimeDay.ValueAsInt)), (int)DI.TimeHour.ValueAsInt, (int)DI.TimeMinute.ValueAsInt, (int)DI.TimeSecond.ValueAsInt);
 			// "G" uses the current culture's short date and long time.
 			LabDateTime.Text = dateTime.ToString("G");
 		}
