@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.CompilerServices;
 using OI_Runtime;
 using Xunit;
 
@@ -10,6 +12,26 @@ namespace QuareRia.Tests
         public void LibCheckPassesAgainstTheBuiltLibrary()
         {
             Assert.True(LibInvoke.LibCheck());
+        }
+
+        [Fact]
+        public void AProjectGroupIsCollectedWithOrWithoutDispose()
+        {
+            var groups = DroppedProjectGroups();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(groups[0].IsAlive);
+            Assert.False(groups[1].IsAlive);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static WeakReference[] DroppedProjectGroups()
+        {
+            Assert.True(LibInvoke.LibCheck());
+            var disposed = new OIProjectGroup();
+            disposed.Dispose();
+            return new[] { new WeakReference(disposed), new WeakReference(new OIProjectGroup()) };
         }
     }
 }

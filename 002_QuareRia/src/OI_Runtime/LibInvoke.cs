@@ -372,9 +372,13 @@ namespace OI_Runtime
 				// Room for StringLength plus one byte, so a terminating zero written by the native
 				// side still fits in the buffer.
 				IntPtr TempStr = Marshal.AllocHGlobal(StringLength+1);
-				if (!LibInvoke.OIProjectGetIOIProjectConnectionString(FItemHandle, TempStr, ref StringLength)) throw new Exception("OIProjectGetIOIProjectConnectionString");
-				TempValue = LibInvoke.StringFromNativeUtf8(TempStr, StringLength);
-				Marshal.FreeHGlobal(TempStr);
+				try {
+					if (!LibInvoke.OIProjectGetIOIProjectConnectionString(FItemHandle, TempStr, ref StringLength)) throw new Exception("OIProjectGetIOIProjectConnectionString");
+					TempValue = LibInvoke.StringFromNativeUtf8(TempStr, StringLength);
+				}
+				finally {
+					Marshal.FreeHGlobal(TempStr);
+				}
 				// An empty result leaves Value as "", so a zero length never turns into a decoded
 				// string.
 				if (StringLength > 0) Value = TempValue;
@@ -409,9 +413,13 @@ namespace OI_Runtime
 				// Same two-step pattern as the connection string: the size comes from the first
 				// call, plus one spare byte for a terminator.
 				IntPtr TempStr = Marshal.AllocHGlobal(StringLength+1);
-				if (!LibInvoke.OIProjectGetIOIProjectDirectory(FItemHandle, TempStr, ref StringLength)) throw new Exception("OIProjectGetIOIProjectDirectory");
-				TempValue = LibInvoke.StringFromNativeUtf8(TempStr, StringLength);
-				Marshal.FreeHGlobal(TempStr);
+				try {
+					if (!LibInvoke.OIProjectGetIOIProjectDirectory(FItemHandle, TempStr, ref StringLength)) throw new Exception("OIProjectGetIOIProjectDirectory");
+					TempValue = LibInvoke.StringFromNativeUtf8(TempStr, StringLength);
+				}
+				finally {
+					Marshal.FreeHGlobal(TempStr);
+				}
 				// A length of zero keeps the default "" as the result.
 				if (StringLength > 0) Value = TempValue;
 			}

@@ -125,18 +125,20 @@ namespace OI_Runtime
                 // One extra byte beyond the reported length gives room for a terminator, in case
                 // the library writes one.
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
-				// bufferLen is passed by ref again and may be updated to the byte count actually
-				// written, which is the count decoded below.
-				if (!LibInvoke.OIComProfileGetIOIComProfileExpectedTargetName(FItemHandle, buffer, ref bufferLen)) {
-					throw new Exception("OIComProfileGetIOIComProfileExpectedTargetName");
-				}
+				try {
+					// bufferLen is passed by ref again and may be updated to the byte count actually
+					// written, which is the count decoded below.
+					if (!LibInvoke.OIComProfileGetIOIComProfileExpectedTargetName(FItemHandle, buffer, ref bufferLen)) {
+						throw new Exception("OIComProfileGetIOIComProfileExpectedTargetName");
+					}
 
-				// Decodes exactly bufferLen UTF-8 bytes, so the result does not depend on a
-				// trailing terminator.
-				RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
-				// If either native call throws, this free is skipped and the unmanaged buffer is
-				// not released.
-				Marshal.FreeHGlobal(buffer);
+					// Decodes exactly bufferLen UTF-8 bytes, so the result does not depend on a
+					// trailing terminator.
+					RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
+				}
+				finally {
+					Marshal.FreeHGlobal(buffer);
+				}
 
 				// A zero-length reply leaves the result as an empty string rather than whatever
 				// the decoder returns for zero bytes.

@@ -119,15 +119,14 @@ namespace OI_Runtime {
         // One extra byte is allocated beyond the reported length, room for a terminator. For
         // example, a reported length of 5 allocates 6 bytes.
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        // VStrLen is passed again by ref, so the runtime can report the length it actually wrote
-        // into the buffer. That written length is what gets decoded.
-        if (!OIDataItemGetIOIDataItemAllValuesAsText(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemAllValuesAsText"); }
-        // Decoding uses VStrLen bytes as UTF-8, so the length is a byte count rather than a
-        // character count.
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        // The buffer is freed only on this path. If the second native call fails, the exception
-        // jumps past this line.
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          // VStrLen is passed again by ref, so the runtime can report the length it actually wrote
+          // into the buffer. That written length is what gets decoded.
+          if (!OIDataItemGetIOIDataItemAllValuesAsText(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemAllValuesAsText"); }
+          // Decoding uses VStrLen bytes as UTF-8, so the length is a byte count rather than a
+          // character count.
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         // A length of zero leaves the result as the empty string, whatever the decoder returned.
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
@@ -151,9 +150,10 @@ namespace OI_Runtime {
         int VStrLen = 0;
         if (!OIDataItemGetIOIDataItemCompileUnit(FItemHandle, IntPtr.Zero, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemCompileUnit"); }
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        if (!OIDataItemGetIOIDataItemCompileUnit(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemCompileUnit"); }
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          if (!OIDataItemGetIOIDataItemCompileUnit(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemCompileUnit"); }
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
       return VResult;
@@ -240,9 +240,10 @@ namespace OI_Runtime {
         int VStrLen = 0;
         if (!OIDataItemGetIOIDataItemFullSymbol(FItemHandle, IntPtr.Zero, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemFullSymbol"); }
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        if (!OIDataItemGetIOIDataItemFullSymbol(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemFullSymbol"); }
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          if (!OIDataItemGetIOIDataItemFullSymbol(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemFullSymbol"); }
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
       return VResult;
@@ -355,9 +356,10 @@ namespace OI_Runtime {
         int VStrLen = 0;
         if (!OIDataItemGetIOIDataItemSymbol(FItemHandle, IntPtr.Zero, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemSymbol"); }
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        if (!OIDataItemGetIOIDataItemSymbol(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemSymbol"); }
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          if (!OIDataItemGetIOIDataItemSymbol(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemSymbol"); }
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
       return VResult;
@@ -386,9 +388,10 @@ namespace OI_Runtime {
         int VStrLen = 0;
         if (!OIDataItemGetIOIDataItemTitle(FItemHandle, IntPtr.Zero, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemTitle"); }
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        if (!OIDataItemGetIOIDataItemTitle(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemTitle"); }
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          if (!OIDataItemGetIOIDataItemTitle(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemTitle"); }
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
       return VResult;
@@ -406,9 +409,10 @@ namespace OI_Runtime {
         int VStrLen = 0;
         if (!OIDataItemGetIOIDataItemUnits(FItemHandle, IntPtr.Zero, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemUnits"); }
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        if (!OIDataItemGetIOIDataItemUnits(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemUnits"); }
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          if (!OIDataItemGetIOIDataItemUnits(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemUnits"); }
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
       return VResult;
@@ -466,9 +470,10 @@ namespace OI_Runtime {
         int VStrLen = 0;
         if (!OIDataItemGetIOIDataItemValueAsText(FItemHandle, IntPtr.Zero, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemValueAsText"); }
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        if (!OIDataItemGetIOIDataItemValueAsText(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemValueAsText"); }
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          if (!OIDataItemGetIOIDataItemValueAsText(FItemHandle, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemValueAsText"); }
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
       return VResult;
@@ -521,9 +526,10 @@ namespace OI_Runtime {
         int VStrLen = 0;
         if (!OIDataItemGetIOIDataItemValuesAsText(FItemHandle, Index, IntPtr.Zero, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemValuesAsText"); }
         IntPtr VStrHandle = Marshal.AllocHGlobal(VStrLen + 1);
-        if (!OIDataItemGetIOIDataItemValuesAsText(FItemHandle, Index, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemValuesAsText"); }
-        VString = StringFromNativeUtf8(VStrHandle, VStrLen);
-        Marshal.FreeHGlobal(VStrHandle);
+        try {
+          if (!OIDataItemGetIOIDataItemValuesAsText(FItemHandle, Index, VStrHandle, ref VStrLen)) { throw new Exception("OIDataItemGetIOIDataItemValuesAsText"); }
+          VString = StringFromNativeUtf8(VStrHandle, VStrLen);
+        } finally { Marshal.FreeHGlobal(VStrHandle); }
         if (VStrLen > 0) { VResult = VString; }
       } catch (Exception Err) { LibCallError(Err.Message); }
       return VResult;

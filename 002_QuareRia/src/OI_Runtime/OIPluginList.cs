@@ -166,12 +166,16 @@ namespace OI_Runtime
 				}
                 // Reserves one byte more than reported, in case the library writes a terminator.
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
-				if (!LibInvoke.OIPluginListIOIPluginListLocalizationSave(FItemHandle, Index, buffer, ref bufferLen, out ItemResult)) {
-					throw new Exception("OIPluginListIOIPluginListLocalizationSave");
-				}
+				try {
+					if (!LibInvoke.OIPluginListIOIPluginListLocalizationSave(FItemHandle, Index, buffer, ref bufferLen, out ItemResult)) {
+						throw new Exception("OIPluginListIOIPluginListLocalizationSave");
+					}
 
-				RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
-				Marshal.FreeHGlobal(buffer);
+					RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
+				}
+				finally {
+					Marshal.FreeHGlobal(buffer);
+				}
 
 				if (bufferLen > 0) {
 					XmlContent = RetVal;
@@ -199,12 +203,16 @@ namespace OI_Runtime
 					throw new Exception("OIPluginListIOIPluginListSaveConfig");
 				}
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
-				if (!LibInvoke.OIPluginListIOIPluginListSaveConfig(FItemHandle, Index, buffer, ref bufferLen, out ItemResult)) {
-					throw new Exception("OIPluginListIOIPluginListSaveConfig");
-				}
+				try {
+					if (!LibInvoke.OIPluginListIOIPluginListSaveConfig(FItemHandle, Index, buffer, ref bufferLen, out ItemResult)) {
+						throw new Exception("OIPluginListIOIPluginListSaveConfig");
+					}
 
-				RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
-				Marshal.FreeHGlobal(buffer);
+					RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
+				}
+				finally {
+					Marshal.FreeHGlobal(buffer);
+				}
 
 				if (bufferLen > 0) {
 					ConfigXml = RetVal;
@@ -271,12 +279,16 @@ namespace OI_Runtime
                 // The buffer is freed only on the success path; a throw from the second call skips
                 // the release.
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
-				if (!LibInvoke.OIPluginListGetIOIPluginListId(FItemHandle, Index, buffer, ref bufferLen)) {
-					throw new Exception("OIPluginListGetIOIPluginListId");
-				}
+				try {
+					if (!LibInvoke.OIPluginListGetIOIPluginListId(FItemHandle, Index, buffer, ref bufferLen)) {
+						throw new Exception("OIPluginListGetIOIPluginListId");
+					}
 
-				RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
-				Marshal.FreeHGlobal(buffer);
+					RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
+				}
+				finally {
+					Marshal.FreeHGlobal(buffer);
+				}
 
 				if (bufferLen > 0) {
 					ItemResult = RetVal;

@@ -563,6 +563,11 @@ namespace OI_Runtime
 		public long Handle { get { return FItemHandle; } }
 
 		/// <summary>
+		/// Weak handle to this instance that the native callbacks carry; freed by Dispose.
+		/// </summary>
+		private GCHandle FSelfHandle;
+
+		/// <summary>
 		/// Constructor
 		/// </summary>
 		public OIProjectGroup(Int64 AInterfaceHandle = 0)
@@ -577,68 +582,69 @@ namespace OI_Runtime
 					 && !LibInvoke.OIProjectGroupCreate(out FItemHandle)) {
 					throw new Exception("OIProjectGroupCreate");
 				}
+				// One weak handle serves all fifteen registrations, so it does not keep the object
+				// reachable and the finalizer can run.
+				FSelfHandle = GCHandle.Alloc(this, GCHandleType.Weak);
 				// The event is cleared before its callback is registered, so a callback that fires
 				// during construction finds no subscriber and returns true.
 				OnCmdConnect = null;
-				// Each registration allocates its own GCHandle to this instance, fifteen in all.
-				// None of them is freed in this class, and each one keeps the object reachable.
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdConnect(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdConnect)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdConnect(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdConnect)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdConnect");
 				}
 				OnCmdDisconnect = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdDisconnect(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdDisconnect)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdDisconnect(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdDisconnect)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdDisconnect");
 				}
 				OnCmdDownload = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdDownload(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdDownload)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdDownload(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdDownload)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdDownload");
 				}
 				OnCmdRead = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdRead(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdRead)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdRead(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdRead)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdRead");
 				}
 				OnCmdReset = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdReset(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdReset)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdReset(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdReset)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdReset");
 				}
 				OnCmdResetToBoot = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot");
 				}
 				OnCmdTargetInfo = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo");
 				}
 				OnCmdUploadDebugInfo = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo");
 				}
 				OnCmdWrite = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdWrite(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdWrite)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdWrite(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdWrite)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdWrite");
 				}
 				OnCmdWriteAndWait = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait");
 				}
 				OnCmdWriteAllParams = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams");
 				}
 				OnError = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnError(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnError)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnError(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnError)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnError");
 				}
 				OnProgress = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnProgress(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnProgress)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnProgress(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnProgress)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnProgress");
 				}
 				OnItemUpdate = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnItemUpdate(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnItemUpdate)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnItemUpdate(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnItemUpdate)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnItemUpdate");
 				}
 				OnTargetLoginRequest = null;
-				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest(FItemHandle, ((IntPtr)GCHandle.Alloc(this)).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest)) {
+				if (!LibInvoke.SetOIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest(FItemHandle, ((IntPtr)FSelfHandle).ToInt64(), FOIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest)) {
 					throw new Exception("SetOIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest");
 				}
 			}
@@ -673,6 +679,7 @@ namespace OI_Runtime
 					// The handle is cleared only after Destroy succeeds. If Destroy fails, the
 					// handle is kept and a later call tries again.
 					FItemHandle = 0;
+					FSelfHandle.Free();
 				}
 			}
 			catch (Exception E) {
@@ -742,14 +749,16 @@ namespace OI_Runtime
 				// One extra byte leaves room for a terminator, so a zero size still gets a valid
 				// allocation. For example, a size of 120 allocates 121 bytes.
 				IntPtr Ptr = Marshal.AllocHGlobal(PtrSize + 1);
-				if (!LibInvoke.OIProjectGroupIOIProjectGroupLocalizationSave(FItemHandle, Ptr, ref PtrSize))
-					throw new Exception("OIProjectGroupIOIProjectGroupLocalizationSave");
-				// PtrSize is read again after the second call, so the byte count the native side
-				// wrote last is used for decoding.
-				TmpString = LibInvoke.StringFromNativeUtf8(Ptr, PtrSize);
-				// If the second call or the decoding throws, this line is skipped and the buffer
-				// is not freed.
-				Marshal.FreeHGlobal(Ptr);
+				try {
+					if (!LibInvoke.OIProjectGroupIOIProjectGroupLocalizationSave(FItemHandle, Ptr, ref PtrSize))
+						throw new Exception("OIProjectGroupIOIProjectGroupLocalizationSave");
+					// PtrSize is read again after the second call, so the byte count the native side
+					// wrote last is used for decoding.
+					TmpString = LibInvoke.StringFromNativeUtf8(Ptr, PtrSize);
+				}
+				finally {
+					Marshal.FreeHGlobal(Ptr);
+				}
 				// An empty result from native code leaves Result as the empty string.
 				if (PtrSize > 0) {
 					Result = TmpString;

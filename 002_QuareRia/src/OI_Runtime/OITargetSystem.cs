@@ -174,14 +174,16 @@ namespace OI_Runtime
                 // Sized from the first call; if the value grows between the two calls, the updated
                 // bufferLen from the second call decides how much is decoded.
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
-				if (!LibInvoke.OITargetSystemGetIOITargetSystemDescription(FItemHandle, buffer, ref bufferLen)) {
-					throw new Exception("OITargetSystemGetIOITargetSystemDescription");
-				}
+				try {
+					if (!LibInvoke.OITargetSystemGetIOITargetSystemDescription(FItemHandle, buffer, ref bufferLen)) {
+						throw new Exception("OITargetSystemGetIOITargetSystemDescription");
+					}
 
-				RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
-				// Skipped when the second native call throws, so the allocation is not released on
-				// that path.
-				Marshal.FreeHGlobal(buffer);
+					RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
+				}
+				finally {
+					Marshal.FreeHGlobal(buffer);
+				}
 
 				if (bufferLen > 0) {
 					ItemResult = RetVal;
@@ -257,12 +259,16 @@ namespace OI_Runtime
 					throw new Exception("OITargetSystemGetIOITargetSystemInfoSignature");
 				}
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
-				if (!LibInvoke.OITargetSystemGetIOITargetSystemInfoSignature(FItemHandle, buffer, ref bufferLen)) {
-					throw new Exception("OITargetSystemGetIOITargetSystemInfoSignature");
-				}
+				try {
+					if (!LibInvoke.OITargetSystemGetIOITargetSystemInfoSignature(FItemHandle, buffer, ref bufferLen)) {
+						throw new Exception("OITargetSystemGetIOITargetSystemInfoSignature");
+					}
 
-				RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
-				Marshal.FreeHGlobal(buffer);
+					RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
+				}
+				finally {
+					Marshal.FreeHGlobal(buffer);
+				}
 
 				if (bufferLen > 0) {
 					ItemResult = RetVal;
@@ -309,12 +315,16 @@ namespace OI_Runtime
 					throw new Exception("OITargetSystemGetIOITargetSystemName");
 				}
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
-				if (!LibInvoke.OITargetSystemGetIOITargetSystemName(FItemHandle, buffer, ref bufferLen)) {
-					throw new Exception("OITargetSystemGetIOITargetSystemName");
-				}
+				try {
+					if (!LibInvoke.OITargetSystemGetIOITargetSystemName(FItemHandle, buffer, ref bufferLen)) {
+						throw new Exception("OITargetSystemGetIOITargetSystemName");
+					}
 
-				RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
-				Marshal.FreeHGlobal(buffer);
+					RetVal = LibInvoke.StringFromNativeUtf8(buffer, bufferLen);
+				}
+				finally {
+					Marshal.FreeHGlobal(buffer);
+				}
 
 				if (bufferLen > 0) {
 					ItemResult = RetVal;
