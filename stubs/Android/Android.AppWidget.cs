@@ -80,6 +80,16 @@ namespace Android.App
             }
         }
 
+        /// <summary>Removes the alarm set with the same pending intent.</summary>
+        public void Cancel(PendingIntent operation)
+        {
+            lock (alarms)
+            {
+                if (alarms.TryGetValue(operation.Key, out var old)) old.Dispose();
+                alarms.Remove(operation.Key);
+            }
+        }
+
         /// <summary>How many alarms are set.</summary>
         public int Count { get { lock (alarms) return alarms.Count; } }
     }
@@ -138,10 +148,13 @@ namespace Android.Appwidget
 
         /// <summary>Applies the changes onto the views the widget shows, as a host reapplies them
         /// to the views it already has.</summary>
-        public void UpdateAppWidget(int appWidgetId, RemoteViews remoteViews)
+        public void UpdateAppWidget(int[] appWidgetIds, RemoteViews remoteViews)
         {
-            if (!views.TryGetValue(appWidgetId, out var state)) return;
-            foreach (var action in remoteViews.Actions) action(state);
+            foreach (var appWidgetId in appWidgetIds)
+            {
+                if (!views.TryGetValue(appWidgetId, out var state)) continue;
+                foreach (var action in remoteViews.Actions) action(state);
+            }
         }
 
         /// <summary>The views of a placed widget, by view id.</summary>

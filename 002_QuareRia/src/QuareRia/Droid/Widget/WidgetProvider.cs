@@ -108,9 +108,9 @@ namespace QuareRia.Droid.Widget
                 // CancelCurrent replaces any earlier wakeup intent, so repeated updates keep one
                 // alarm, not several.
                 PendingIntent alarmIntent = PendingIntent.GetBroadcast(context, 0, intent, PendingIntentFlags.CancelCurrent);
-                // First fires at once, then every 60 seconds of elapsed time; ElapsedRealtime does
-                // not wake a sleeping device.
-                alarms.SetRepeating(AlarmType.ElapsedRealtime, SystemClock.ElapsedRealtime(), DebugUpdatePeriodSec * 1000, alarmIntent);
+                // First fires at once, then every 60 seconds of elapsed time, waking a sleeping
+                // device.
+                alarms.SetRepeating(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime(), DebugUpdatePeriodSec * 1000, alarmIntent);
 
                 firstUpdate = false;
             }
@@ -152,6 +152,11 @@ namespace QuareRia.Droid.Widget
             {
                 App.commManager.OnUpdateAsync = null;
             }
+
+            // stop the wakeup alarm that OnUpdate set
+            Intent intent = new Intent(context, typeof(AlarmReceiver));
+            intent.SetAction(WidgetConsts.ActionWakeup);
+            ((AlarmManager)context.GetSystemService(Context.AlarmService)).Cancel(PendingIntent.GetBroadcast(context, 0, intent, PendingIntentFlags.UpdateCurrent));
 
             firstUpdate = true; // restart first update stuff
             base.OnDisabled(context);
@@ -232,7 +237,6 @@ namespace QuareRia.Droid.Widget
         
         private void SetLabels(RemoteViews views, AppWidgetManager manager, int[] appWidgetIds)
         {
-            // Only the first widget id is updated; other instances of the widget stay as they are.
             if (appWidgetIds.Length > 0)
             {
                 views.SetTextViewText(Resource.Id.stat_surplus_label, Loc.stat_surplus);
@@ -251,8 +255,8 @@ namespace QuareRia.Droid.Widget
                 PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, 0, intent, PendingIntentFlags.UpdateCurrent);
                 views.SetOnClickPendingIntent(Resource.Id.widget_title, pendingIntent);
 
-                // Tell the AppWidgetManager to perform an update on the current app widget
-                manager.UpdateAppWidget(appWidgetIds[0], views);
+                // Tell the AppWidgetManager to perform an update on the current app widgets
+                manager.UpdateAppWidget(appWidgetIds, views);
             }
         }
 
@@ -299,7 +303,7 @@ namespace QuareRia.Droid.Widget
                     views.SetTextViewText(Resource.Id.stat_update, status);
                 }
 
-                manager.UpdateAppWidget(appWidgetIds[0], views);
+                manager.UpdateAppWidget(appWidgetIds, views);
             }
         }
 
