@@ -84,10 +84,7 @@ namespace Android.App
         public void Cancel(PendingIntent operation)
         {
             lock (alarms)
-            {
-                if (alarms.TryGetValue(operation.Key, out var old)) old.Dispose();
-                alarms.Remove(operation.Key);
-            }
+                if (alarms.Remove(operation.Key, out var old)) old.Dispose();
         }
 
         /// <summary>How many alarms are set.</summary>
