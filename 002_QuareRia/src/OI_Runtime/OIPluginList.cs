@@ -276,8 +276,6 @@ namespace OI_Runtime
 				if (!LibInvoke.OIPluginListGetIOIPluginListId(FItemHandle, Index, IntPtr.Zero, ref bufferLen)) {
 					throw new Exception("OIPluginListGetIOIPluginListId");
 				}
-                // The buffer is freed only on the success path; a throw from the second call skips
-                // the release.
                 IntPtr buffer = Marshal.AllocHGlobal(bufferLen + 1);
 				try {
 					if (!LibInvoke.OIPluginListGetIOIPluginListId(FItemHandle, Index, buffer, ref bufferLen)) {
