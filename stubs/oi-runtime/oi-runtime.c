@@ -1,6 +1,6 @@
 /*
  * Stand-in for the vendor's native oi-runtime library (liboi-runtime.so), written from the calls
- * that the OI_Runtime binding (002_QuareRia/src/OI_Runtime) makes. It keeps a project group with
+ * that the OI_Runtime binding (OI_Runtime) makes. It keeps a project group with
  * projects, their plug-in lists and data item lists, and reads the items from the device stand-in
  * (stubs/device) through a built-in UDP driver with a plain text protocol:
  *   request  "R <seq> <symbol> <symbol> ..."
