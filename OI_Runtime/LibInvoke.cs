@@ -1,858 +1,553 @@
 using System;
 using System.Runtime.InteropServices;
-
+using System.Text;
 namespace OI_Runtime
 {
-	//###########################################################################
-	// public class OIProject - Member data and functions
-	//###########################################################################
-	public class OIProject : IDisposable
+public class LibInvoke
+{
+	/// <summary>
+	/// The native library name, without platform prefix or extension. On Android the runtime
+	/// resolves it to the library file packaged with the app. Every import below must use this same
+	/// name so they all bind to one loaded module.
+	/// </summary>
+	private const string cLibName = "oi-runtime";
+	/// <summary>
+	/// Every entry point is declared Cdecl. The declaration must match the native export, or the
+	/// stack is cleaned up wrongly on each call. The bool return values use default marshalling, a
+	/// 4-byte integer where nonzero means true.
+	/// </summary>
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern IntPtr GetLibGUID();
+	//-----------------------------------------------------------------------------
+	//- API of class TOIProjectGroup
+	//-----------------------------------------------------------------------------
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupCreate(out long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupDestroy(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupIOIProjectGroupAddProject(long ItemHandle, out long Project);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupIOIProjectGroupFinalize(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupIOIProjectGroupLocalizationLoad(long ItemHandle, IntPtr XmlContent);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupIOIProjectGroupLocalizationSave(long ItemHandle, IntPtr XmlContent, ref int Length__XmlContent);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupIOIProjectGroupRunPeriodic(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupGetIOIProjectGroupDrivers(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupGetIOIProjectGroupProtocols(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupGetIOIProjectGroupApplicationCodecs(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGroupGetIOIProjectGroupDebugInfoLoaders(long ItemHandle, out long Value);
+	/// <summary>
+	/// Callback delegates handed to the library are called from native code. The managed delegate
+	/// instance must be kept referenced for as long as the library may call it. Otherwise the
+	/// garbage collector can collect it and the native side will call into freed memory.
+	/// </summary>
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdConnect(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdConnect(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdConnect EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdDisconnect(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdDisconnect(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdDisconnect EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdDownload(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdDownload(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdDownload EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdRead(long ItemHandle, long Project, TOIRetCode ReturnCode, IntPtr Data, int Count);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdRead(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdRead EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdReset(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdReset(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdReset EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdResetToBoot EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdTargetInfo EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdUploadDebugInfo EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdWrite(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdWrite(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdWrite EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdWriteAndWait EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams(long ItemHandle, long Project, TOIRetCode ReturnCode);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnCmdWriteAllParams EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnError(long ItemHandle, TOIErrorCode ErrorCode, IntPtr ErrorText);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnError(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnError EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnProgress(long ItemHandle, TOIProgressEvent EventCode, int ProgressValue, IntPtr EventText);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnProgress(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnProgress EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnItemUpdate(long ItemHandle, long Project, long DataItems, long DataItem);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnItemUpdate(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnItemUpdate EventHandler);
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	public delegate bool OIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest(long ItemHandle, long Project, IntPtr TargetName, IntPtr Username, ref int Length__Username, IntPtr Password, ref int Length__Password, ref TOIBool LoginResult);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool SetOIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest(long ItemHandle, long EventSink, OIProjectGroupIOIProjectGroupEventsOnTargetLoginRequest EventHandler);
+	//-----------------------------------------------------------------------------
+	//- API of class TOIProject
+	//-----------------------------------------------------------------------------
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectCreate(out long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectDestroy(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectAddDataItems(long ItemHandle, out long Items);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectBuildCollections(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdConnect(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdDisconnect(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdDownload(long ItemHandle, IntPtr Path);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdRead(long ItemHandle, uint Address, int Count);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdReset(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdResetToBoot(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdTargetInfo(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdUploadDebugInfo(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdWrite(long ItemHandle, uint Address, IntPtr Data, int Count);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdWriteAndWait(long ItemHandle, uint Address, IntPtr Data, int Count, int DelayMS);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectCmdWriteAllParams(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectIOIProjectLoadDebugInfo(long ItemHandle, IntPtr Path, out TOIBool Result);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectConnectionFRC(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectConnectionStatus(long ItemHandle, out TOIComConnectionStatus Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectConnectionString(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectDirectory(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectSetIOIProjectDirectory(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectIsCommandQueued(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectIsDownloadInProgress(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectDrivers(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectProtocols(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectApplicationCodecs(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectDebugInfoLoaders(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectCurrentProfile(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIProjectGetIOIProjectTargetSystem(long ItemHandle, out long Value);
+	//-----------------------------------------------------------------------------
+	//- API of class TOIDataItemList
+	//-----------------------------------------------------------------------------
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListCreate(out long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListDestroy(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListIOIDataItemListAddItem(long ItemHandle, out long Item);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListIOIDataItemListForceUpdate(long ItemHandle);
+	/// <summary>
+	/// Index is written through the out parameter. The bool return only reports whether the call
+	/// succeeded.
+	/// </summary>
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListIOIDataItemListIndexOf(long ItemHandle, long Item, out int Index);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListIOIDataItemListResetDataReceived(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListIOIDataItemListTriggerRead(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListIOIDataItemListTriggerWrite(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListGetIOIDataItemListCount(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListGetIOIDataItemListDataReceived(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemListGetIOIDataItemListItem(long ItemHandle, int Index, out long Value);
+	//-----------------------------------------------------------------------------
+	//- API of class TOIDataItem
+	//-----------------------------------------------------------------------------
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemCreate(out long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemDestroy(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemIOIDataItemForceUpdate(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemIOIDataItemResetDataReceived(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemIOIDataItemTriggerRead(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemAddressValue(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemAddressValue(long ItemHandle, uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemAddressBitPos(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemAddressBitPos(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemAddressBitWidth(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemAddressBitWidth(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemAllValuesAsText(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemAllValuesAsText(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemCompileUnit(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemCompileUnit(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemCount(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemCount(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemDataReceived(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemDataType(long ItemHandle, out TOIItemDataType Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemDataType(long ItemHandle, TOIItemDataType Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemDigits(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemDigits(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemFormat(long ItemHandle, out TOIItemFormat Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemFormat(long ItemHandle, TOIItemFormat Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemFullSymbol(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemFullSymbol(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemMaximum(long ItemHandle, out double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemMaximum(long ItemHandle, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemMaximumAsInt(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemMaximumAsInt(long ItemHandle, long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemMinimum(long ItemHandle, out double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemMinimum(long ItemHandle, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemMinimumAsInt(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemMinimumAsInt(long ItemHandle, long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemMinMaxCheck(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemMinMaxCheck(long ItemHandle, TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemMultiplier(long ItemHandle, out double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemMultiplier(long ItemHandle, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemOffset(long ItemHandle, out double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemOffset(long ItemHandle, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemSymbol(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemSymbol(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemSymbolExists(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemTitle(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemTitle(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemUnits(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemUnits(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemUsage(long ItemHandle, out TOIItemUsage Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemUsage(long ItemHandle, TOIItemUsage Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemValue(long ItemHandle, out double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValue(long ItemHandle, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemValueAsInt(long ItemHandle, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValueAsInt(long ItemHandle, long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemValueAsText(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValueAsText(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemValues(long ItemHandle, int Index, out double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValues(long ItemHandle, int Index, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemValuesAsInt(long ItemHandle, int Index, out long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValuesAsInt(long ItemHandle, int Index, long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemValuesAsText(long ItemHandle, int Index, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValuesAsText(long ItemHandle, int Index, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValueToWrite(long ItemHandle, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValueToWriteAsInt(long ItemHandle, long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValuesToWrite(long ItemHandle, int Index, double Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemValuesToWriteAsInt(long ItemHandle, int Index, long Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemGetIOIDataItemWriteDelayMS(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIDataItemSetIOIDataItemWriteDelayMS(long ItemHandle, uint Value);
+	//-----------------------------------------------------------------------------
+	//- API of class TOIComProfile
+	//-----------------------------------------------------------------------------
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileCreate(out long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileDestroy(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileDataFillIn(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileDataFillIn(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileExpectedTargetName(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileExpectedTargetName(long ItemHandle, IntPtr Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileLogCommunication(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileLogCommunication(long ItemHandle, TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileMaxCollectionSize(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileMaxCollectionSize(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileReadRetryCount(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileReadRetryCount(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileReadTargetInfo(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileReadTargetInfo(long ItemHandle, TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileReconnectCount(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileReconnectCount(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileSortAppSegments(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileSortAppSegments(long ItemHandle, TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileThreadSlowDown(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileThreadSlowDown(long ItemHandle, int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileGetIOIComProfileWriteRetryCount(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIComProfileSetIOIComProfileWriteRetryCount(long ItemHandle, int Value);
+	//-----------------------------------------------------------------------------
+	//- API of class TOIPluginList
+	//-----------------------------------------------------------------------------
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListCreate(out long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListDestroy(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListAdd(long ItemHandle, IntPtr Path, out int Index);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListConfigure(long ItemHandle, int Index, long AppHandle, out TOIBool Result);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListFind(long ItemHandle, IntPtr Id, out int Index);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListLoadConfig(long ItemHandle, int Index, IntPtr ConfigXml, out TOIBool Result);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListLocalizationLoad(long ItemHandle, int Index, IntPtr XmlContent, out TOIBool Result);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListLocalizationSave(long ItemHandle, int Index, IntPtr XmlContent, ref int Length__XmlContent, out TOIBool Result);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListSaveConfig(long ItemHandle, int Index, IntPtr ConfigXml, ref int Length__ConfigXml, out TOIBool Result);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListIOIPluginListSelect(long ItemHandle, int Index, out TOIBool Result);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListGetIOIPluginListCount(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OIPluginListGetIOIPluginListId(long ItemHandle, int Index, IntPtr Value, ref int Length__Value);
+	//-----------------------------------------------------------------------------
+	//- API of class TOITargetSystem
+	//-----------------------------------------------------------------------------
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemCreate(out long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemDestroy(long ItemHandle);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemAppEndAddress(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemAppStartAddress(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemBaseAddress(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemFeatures(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemDebugInfoValid(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemDescription(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemDebugInfoAddress(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemDebugInfoSize(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemDebugInfoCRC(long ItemHandle, out uint Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemInfoSignature(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemInfoVersion(long ItemHandle, out ushort Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemName(long ItemHandle, IntPtr Value, ref int Length__Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemSubsystemCount(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemTargetInfoRead(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemTargetLoggedOn(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemTargetValid(long ItemHandle, out TOIBool Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemVerMajor(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemVerMinor(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemVerMajorBL(long ItemHandle, out int Value);
+	[DllImport(LibInvoke.cLibName         , CallingConvention = CallingConvention.Cdecl)]
+	public static extern bool OITargetSystemGetIOITargetSystemVerMinorBL(long ItemHandle, out int Value);
+	/// <summary>
+	/// Allocates unmanaged memory with AllocHGlobal and returns it to the caller, who owns it and
+	/// must release it with Marshal.FreeHGlobal once the library call that takes it has returned.
+	/// The size is the UTF-8 byte count plus one byte for the terminating zero. For example,
+	/// "Grüße" is 7 bytes in UTF-8 (ü and ß take two bytes each), so 8 bytes are allocated. A null
+	/// string makes Encoding.UTF8.GetByteCount throw ArgumentNullException before anything is
+	/// allocated.
+	/// </summary>
+	public static IntPtr NativeUtf8FromString(string managedString)
 	{
-
-		//###########################################################################
-		// Private member data and functions to safely access them
-		//###########################################################################
-		long FItemHandle; // instance of ptOIProject
-
-		//###########################################################################
-		// A public method to gain safe access to the instance member variable
-		//###########################################################################
-		public long Handle {
-			get { return FItemHandle; }
-		}
-
-		//###########################################################################
-		//### Constructor for object
-		//### AInterfaceHandle = A handle to the interface if one needs to wrap a preexisting Object
-		//###########################################################################
-		public OIProject(long AInterfaceHandle = 0)
-		{
-			try {
-				// A nonzero handle wraps an existing native object, and this instance then takes
-				// ownership of it, because Dispose destroys whatever handle it holds.
-				FItemHandle = AInterfaceHandle; // Handle to the interface - if AInterfaceHandle is 0 a new native object is created
-				// Creation failure is reported, not thrown, so the object can still exist with a
-				// zero handle, and later calls then pass 0 to the native side.
-				if ((FItemHandle == 0) && (!LibInvoke.OIProjectCreate(out FItemHandle))) throw new Exception("OIProjectCreate");
-			}
-			catch (Exception e) {
-				// Every native failure in this class goes to the shared reporter and the exception
-				// is swallowed, so callers never see an exception from these wrappers.
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-		/// <summary>
-		/// The finalizer calls Dispose, so a native object not disposed explicitly is destroyed
-		/// when the wrapper is collected. This runs on the finalizer thread.
-		/// </summary>
-		~OIProject()
-		{
-			Dispose();
-		}
-
-		//###########################################################################
-		//### Virtual Destructor to destroy the object
-		//###########################################################################
-		public virtual void Dispose()
-		{
-			try {
-				// The zero check makes repeated Dispose calls harmless once the handle has been
-				// cleared.
-				if (FItemHandle != 0) {
-					// If destroy fails the handle stays set, so a later Dispose or the finalizer
-					// will try again.
-					if (!LibInvoke.OIProjectDestroy(FItemHandle)) throw new Exception("OIProjectDestroy");
-					// The handle is cleared only after a successful destroy, which guards against
-					// destroying the same native object twice.
-					FItemHandle = 0;
-				}
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectAddDataItems
-		//### Returns Item
-		//###########################################################################
-		public long AddDataItems()
-		{
-			// Stays 0 if the native call fails, so a 0 return means no item was obtained.
-			long Item = 0;
-			try {
-				if (!LibInvoke.OIProjectIOIProjectAddDataItems(FItemHandle, out Item)) throw new Exception("OIProjectIOIProjectAddDataItems");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			// The returned value is a raw native handle; it can be wrapped, e.g. in
-			// OIDataItemList, to manage it.
-			return Item;
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectBuildCollections
-		//### Returns None
-		//###########################################################################
-		public void BuildCollections()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectBuildCollections(FItemHandle)) throw new Exception("OIProjectIOIProjectBuildCollections");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdConnect
-		//### Returns None
-		//###########################################################################
-		public void CmdConnect()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectCmdConnect(FItemHandle)) throw new Exception("OIProjectIOIProjectCmdConnect");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdDisconnect
-		//### Returns None
-		//###########################################################################
-		public void CmdDisconnect()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectCmdDisconnect(FItemHandle)) throw new Exception("OIProjectIOIProjectCmdDisconnect");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdDownload
-		//### inputs Path
-		//### Returns None
-		//###########################################################################
-		public void CmdDownload(string Path)
-		{
-			try {
-				// The path is converted to UTF-8 before the call, and the native side receives
-				// only that converted form.
-				if (!LibInvoke.OIProjectIOIProjectCmdDownload(FItemHandle, LibInvoke.NativeUtf8FromString(Path))) throw new Exception("OIProjectIOIProjectCmdDownload");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdRead
-		//### inputs Address, Count
-		//### Returns None
-		//###########################################################################
-		public void CmdRead(uint Address, int Count)
-		{
-			try {
-				// Count is passed as given; no range check on Address or Count happens on this
-				// side.
-				if (!LibInvoke.OIProjectIOIProjectCmdRead(FItemHandle, Address, Count)) throw new Exception("OIProjectIOIProjectCmdRead");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdReset
-		//### Returns None
-		//###########################################################################
-		public void CmdReset()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectCmdReset(FItemHandle)) throw new Exception("OIProjectIOIProjectCmdReset");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdResetToBoot
-		//### Returns None
-		//###########################################################################
-		public void CmdResetToBoot()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectCmdResetToBoot(FItemHandle)) throw new Exception("OIProjectIOIProjectCmdResetToBoot");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdTargetInfo
-		//### Returns None
-		//###########################################################################
-		public void CmdTargetInfo()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectCmdTargetInfo(FItemHandle)) throw new Exception("OIProjectIOIProjectCmdTargetInfo");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdUploadDebugInfo
-		//### Returns None
-		//###########################################################################
-		public void CmdUploadDebugInfo()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectCmdUploadDebugInfo(FItemHandle)) throw new Exception("OIProjectIOIProjectCmdUploadDebugInfo");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdWrite
-		//### inputs Address, Data, Count
-		//### Returns None
-		//###########################################################################
-		public void CmdWrite(uint Address, IntPtr Data, int Count)
-		{
-			try {
-				// Data must point to at least Count bytes that stay valid for the length of the
-				// call; this wrapper neither copies nor pins the buffer.
-				if (!LibInvoke.OIProjectIOIProjectCmdWrite(FItemHandle, Address, Data, Count)) throw new Exception("OIProjectIOIProjectCmdWrite");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdWriteAndWait
-		//### inputs Address, Data, Count, DelayMS
-		//### Returns None
-		//###########################################################################
-		public void CmdWriteAndWait(uint Address, IntPtr Data, int Count, int DelayMS)
-		{
-			try {
-				// Like CmdWrite, plus DelayMS, which is handed unchanged to the native call.
-				if (!LibInvoke.OIProjectIOIProjectCmdWriteAndWait(FItemHandle, Address, Data, Count, DelayMS)) throw new Exception("OIProjectIOIProjectCmdWriteAndWait");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectCmdWriteAllParams
-		//### Returns None
-		//###########################################################################
-		public void CmdWriteAllParams()
-		{
-			try {
-				if (!LibInvoke.OIProjectIOIProjectCmdWriteAllParams(FItemHandle)) throw new Exception("OIProjectIOIProjectCmdWriteAllParams");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectIOIProjectLoadDebugInfo
-		//### inputs Path
-		//### Returns Result
-		//###########################################################################
-		public TOIBool LoadDebugInfo(string Path)
-		{
-			// Stays oiFalse when the native call fails, so a failed call reads the same as an
-			// unsuccessful load.
-			TOIBool Result = TOIBool.oiFalse;
-			try {
-				if (!LibInvoke.OIProjectIOIProjectLoadDebugInfo(FItemHandle, LibInvoke.NativeUtf8FromString(Path), out Result)) throw new Exception("OIProjectIOIProjectLoadDebugInfo");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Result;
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectConnectionFRC
-		//### Returns Value
-		//###########################################################################
-		int GetConnectionFRC()
-		{
-			// Returns 0 when the native call fails.
-			int Value = 0;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectConnectionFRC(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectConnectionFRC");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		/// <summary>
-		/// Each read makes a new native call, so two reads can give different values.
-		/// </summary>
-		public int ConnectionFRC {
-			get { return GetConnectionFRC(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectConnectionStatus
-		//### Returns Value
-		//###########################################################################
-		TOIComConnectionStatus GetConnectionStatus()
-		{
-			// The fallback on failure is oicsConnecting, not a disconnected state, so a failed
-			// query looks like a connection still in progress.
-			TOIComConnectionStatus Value = TOIComConnectionStatus.oicsConnecting;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectConnectionStatus(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectConnectionStatus");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		/// <summary>
-		/// Reads live from the native side on every access; nothing is cached.
-		/// </summary>
-		public TOIComConnectionStatus ConnectionStatus {
-			get { return GetConnectionStatus(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectConnectionString
-		//### Returns Value
-		//###########################################################################
-		string GetConnectionString()
-		{
-			string Value = "";
-			try {
-				string TempValue = "";
-				int StringLength = 0;
-				// The first call passes a null buffer only to learn the length in StringLength;
-				// the second call fills a buffer of that size. Both calls must keep this order.
-				if (!LibInvoke.OIProjectGetIOIProjectConnectionString(FItemHandle, IntPtr.Zero, ref StringLength)) throw new Exception("OIProjectGetIOIProjectConnectionString");
-				// Room for StringLength plus one byte, so a terminating zero written by the native
-				// side still fits in the buffer.
-				IntPtr TempStr = Marshal.AllocHGlobal(StringLength+1);
-				try {
-					if (!LibInvoke.OIProjectGetIOIProjectConnectionString(FItemHandle, TempStr, ref StringLength)) throw new Exception("OIProjectGetIOIProjectConnectionString");
-					TempValue = LibInvoke.StringFromNativeUtf8(TempStr, StringLength);
-				}
-				finally {
-					Marshal.FreeHGlobal(TempStr);
-				}
-				// An empty result leaves Value as "", so a zero length never turns into a decoded
-				// string.
-				if (StringLength > 0) Value = TempValue;
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		/// <summary>
-		/// Each read costs two native calls plus one buffer allocation.
-		/// </summary>
-		public string ConnectionString {
-			get { return GetConnectionString(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectDirectory
-		//### Returns Value
-		//###########################################################################
-		string GetDirectory()
-		{
-			string Value = "";
-			try {
-				string TempValue = "";
-				int StringLength = 0;
-				// Passing IntPtr.Zero here asks only for the length; the text is fetched by the
-				// next call.
-				if (!LibInvoke.OIProjectGetIOIProjectDirectory(FItemHandle, IntPtr.Zero, ref StringLength)) throw new Exception("OIProjectGetIOIProjectDirectory");
-				// Same two-step pattern as the connection string: the size comes from the first
-				// call, plus one spare byte for a terminator.
-				IntPtr TempStr = Marshal.AllocHGlobal(StringLength+1);
-				try {
-					if (!LibInvoke.OIProjectGetIOIProjectDirectory(FItemHandle, TempStr, ref StringLength)) throw new Exception("OIProjectGetIOIProjectDirectory");
-					TempValue = LibInvoke.StringFromNativeUtf8(TempStr, StringLength);
-				}
-				finally {
-					Marshal.FreeHGlobal(TempStr);
-				}
-				// A length of zero keeps the default "" as the result.
-				if (StringLength > 0) Value = TempValue;
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		//###########################################################################
-		//### Interface function to call native OIProjectSetIOIProjectDirectory
-		//###########################################################################
-		void SetDirectory(string Value)
-		{
-			try {
-				// The value is converted to UTF-8 before it is passed to the native side.
-				if (!LibInvoke.OIProjectSetIOIProjectDirectory(FItemHandle, LibInvoke.NativeUtf8FromString(Value))) throw new Exception("OIProjectSetIOIProjectDirectory");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-		/// <summary>
-		/// Reads and writes both go straight to the native object; this wrapper keeps no copy.
-		/// </summary>
-		public string Directory {
-			get { return GetDirectory(); }
-			set { SetDirectory(value); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectIsCommandQueued
-		//### Returns Value
-		//###########################################################################
-		TOIBool GetIsCommandQueued()
-		{
-			// Defaults to oiFalse, so a failed query reads as nothing queued.
-			TOIBool Value = TOIBool.oiFalse;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectIsCommandQueued(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectIsCommandQueued");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public TOIBool IsCommandQueued {
-			get { return GetIsCommandQueued(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectIsDownloadInProgress
-		//### Returns Value
-		//###########################################################################
-		TOIBool GetIsDownloadInProgress()
-		{
-			// Defaults to oiFalse, so a failed query reads as no download in progress.
-			TOIBool Value = TOIBool.oiFalse;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectIsDownloadInProgress(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectIsDownloadInProgress");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public TOIBool IsDownloadInProgress {
-			get { return GetIsDownloadInProgress(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectDrivers
-		//### Returns Value
-		//###########################################################################
-		long GetDrivers()
-		{
-			// The result is a raw native handle, and 0 on failure. This wrapper does not take
-			// ownership of it.
-			long Value = 0;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectDrivers(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectDrivers");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		/// <summary>
-		/// Each read returns the handle again from the native side.
-		/// </summary>
-		public long Drivers {
-			get { return GetDrivers(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectProtocols
-		//### Returns Value
-		//###########################################################################
-		long GetProtocols()
-		{
-			// Raw handle, or 0 on failure; not owned by this wrapper.
-			long Value = 0;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectProtocols(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectProtocols");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public long Protocols {
-			get { return GetProtocols(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectApplicationCodecs
-		//### Returns Value
-		//###########################################################################
-		long GetApplicationCodecs()
-		{
-			// Raw handle, or 0 on failure; not owned by this wrapper.
-			long Value = 0;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectApplicationCodecs(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectApplicationCodecs");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public long ApplicationCodecs {
-			get { return GetApplicationCodecs(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectDebugInfoLoaders
-		//### Returns Value
-		//###########################################################################
-		long GetDebugInfoLoaders()
-		{
-			// Raw handle, or 0 on failure; not owned by this wrapper.
-			long Value = 0;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectDebugInfoLoaders(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectDebugInfoLoaders");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public long DebugInfoLoaders {
-			get { return GetDebugInfoLoaders(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectCurrentProfile
-		//### Returns Value
-		//###########################################################################
-		long GetCurrentProfile()
-		{
-			// Raw handle, or 0 on failure; not owned by this wrapper.
-			long Value = 0;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectCurrentProfile(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectCurrentProfile");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public long CurrentProfile {
-			get { return GetCurrentProfile(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIProjectGetIOIProjectTargetSystem
-		//### Returns Value
-		//###########################################################################
-		long GetTargetSystem()
-		{
-			// Raw handle, or 0 on failure; not owned by this wrapper.
-			long Value = 0;
-			try {
-				if (!LibInvoke.OIProjectGetIOIProjectTargetSystem(FItemHandle, out Value)) throw new Exception("OIProjectGetIOIProjectTargetSystem");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public long TargetSystem {
-			get { return GetTargetSystem(); }
-		}
+        // The count is in UTF-8 bytes, not chars. Using managedString.Length would under-allocate
+        // for any non-ASCII text and let the copy below overrun the block.
+        IntPtr nativeUtf8 = Marshal.AllocHGlobal(Encoding.UTF8.GetByteCount(managedString) + 1);
+        // This writes exactly GetByteCount + 1 bytes, so the block allocated above is filled to
+        // its last byte, with the zero terminator in that last byte.
+        NativeUtf8FromStringByRef(nativeUtf8, managedString);
+		return nativeUtf8;
 	}
-
-	//###########################################################################
-	// public class OIDataItemList - Member data and functions
-	//###########################################################################
-	public class OIDataItemList : IDisposable
+	/// <summary>
+	/// Writes the UTF-8 bytes of managedString plus one trailing zero byte into nativeUtf8. The
+	/// caller must supply a buffer of at least Encoding.UTF8.GetByteCount(managedString) + 1 bytes.
+	/// Nothing here checks the size, and Marshal.Copy writes past a shorter buffer. An empty string
+	/// writes a single zero byte.
+	/// </summary>
+	public static void NativeUtf8FromStringByRef(IntPtr nativeUtf8, string managedString)
 	{
-
-		//###########################################################################
-		// Private member data and functions to safely access them
-		//###########################################################################
-		long FItemHandle; // instance of ptOIDataItemList
-
-		//###########################################################################
-		// A public method to gain safe access to the instance member variable
-		//###########################################################################
-		public long Handle {
-			get { return FItemHandle; }
-		}
-
-		//###########################################################################
-		//### Constructor for object
-		//### AInterfaceHandle = A handle to the interface if one needs to wrap a preexisting Object
-		//###########################################################################
-		public OIDataItemList(long AInterfaceHandle = 0)
-		{
-			try {
-				// A nonzero handle is adopted and later destroyed by Dispose, so do not wrap one
-				// handle in two instances.
-				FItemHandle = AInterfaceHandle; // Handle to the interface - if AInterfaceHandle is 0 a new native object is created
-				// A failed create is only reported, and the list is then left with a zero handle.
-				if ((FItemHandle == 0) && (!LibInvoke.OIDataItemListCreate(out FItemHandle))) throw new Exception("OIDataItemListCreate");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-		/// <summary>
-		/// The finalizer releases the native list if Dispose was never called.
-		/// </summary>
-		~OIDataItemList()
-		{
-			Dispose();
-		}
-
-		//###########################################################################
-		//### Virtual Destructor to destroy the object
-		//###########################################################################
-		public virtual void Dispose()
-		{
-			try {
-				// Guarding on zero makes a second Dispose do nothing.
-				if (FItemHandle != 0) {
-					if (!LibInvoke.OIDataItemListDestroy(FItemHandle)) throw new Exception("OIDataItemListDestroy");
-					// Cleared only after a successful destroy, so a failure leaves the handle in
-					// place for another attempt.
-					FItemHandle = 0;
-				}
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListIOIDataItemListAddItem
-		//### Returns Item
-		//###########################################################################
-		public long AddItem()
-		{
-			long Item = 0;
-			try {
-				if (!LibInvoke.OIDataItemListIOIDataItemListAddItem(FItemHandle, out Item)) throw new Exception("OIDataItemListIOIDataItemListAddItem");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Item;
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListIOIDataItemListForceUpdate
-		//### Returns None
-		//###########################################################################
-		public void ForceUpdate()
-		{
-			try {
-				if (!LibInvoke.OIDataItemListIOIDataItemListForceUpdate(FItemHandle)) throw new Exception("OIDataItemListIOIDataItemListForceUpdate");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListIOIDataItemListIndexOf
-		//### inputs Item
-		//### Returns Index
-		//###########################################################################
-		public int IndexOf(long Item)
-		{
-			// On failure 0 is returned, which cannot be told apart from a match at index 0.
-			int Index = 0;
-			try {
-				if (!LibInvoke.OIDataItemListIOIDataItemListIndexOf(FItemHandle, Item, out Index)) throw new Exception("OIDataItemListIOIDataItemListIndexOf");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Index;
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListIOIDataItemListResetDataReceived
-		//### Returns None
-		//###########################################################################
-		public void ResetDataReceived()
-		{
-			try {
-				if (!LibInvoke.OIDataItemListIOIDataItemListResetDataReceived(FItemHandle)) throw new Exception("OIDataItemListIOIDataItemListResetDataReceived");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListIOIDataItemListTriggerRead
-		//### Returns None
-		//###########################################################################
-		public void TriggerRead()
-		{
-			try {
-				if (!LibInvoke.OIDataItemListIOIDataItemListTriggerRead(FItemHandle)) throw new Exception("OIDataItemListIOIDataItemListTriggerRead");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListIOIDataItemListTriggerWrite
-		//### Returns None
-		//###########################################################################
-		public void TriggerWrite()
-		{
-			try {
-				if (!LibInvoke.OIDataItemListIOIDataItemListTriggerWrite(FItemHandle)) throw new Exception("OIDataItemListIOIDataItemListTriggerWrite");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListGetIOIDataItemListCount
-		//### Returns Value
-		//###########################################################################
-		int GetCount()
-		{
-			// Returns 0 on failure, which looks the same as an empty list.
-			int Value = 0;
-			try {
-				if (!LibInvoke.OIDataItemListGetIOIDataItemListCount(FItemHandle, out Value)) throw new Exception("OIDataItemListGetIOIDataItemListCount");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public int Count {
-			get { return GetCount(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListGetIOIDataItemListDataReceived
-		//### Returns Value
-		//###########################################################################
-		TOIBool GetDataReceived()
-		{
-			// Defaults to oiFalse when the query fails.
-			TOIBool Value = TOIBool.oiFalse;
-			try {
-				if (!LibInvoke.OIDataItemListGetIOIDataItemListDataReceived(FItemHandle, out Value)) throw new Exception("OIDataItemListGetIOIDataItemListDataReceived");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Value;
-		}
-
-		public TOIBool DataReceived {
-			get { return GetDataReceived(); }
-		}
-
-
-		//###########################################################################
-		//### Interface function to call native OIDataItemListGetIOIDataItemListItem
-		//### inputs Index
-		//### Returns Item
-		//###########################################################################
-		public long GetItem(int Index)
-		{
-			// Returns 0 when the index is rejected or the call fails; the index itself is not
-			// checked here.
-			long Item = 0;
-			try {
-				if (!LibInvoke.OIDataItemListGetIOIDataItemListItem(FItemHandle, Index, out Item)) throw new Exception("OIDataItemListGetIOIDataItemListItem");
-			}
-			catch (Exception e) {
-				LibInvoke.LibCallError(e.Message);
-			}
-			return Item;
-		}
+		// The extra element is never written by GetBytes and stays zero from array initialisation.
+		// That zero becomes the terminator the native side reads up to.
+		byte[] utf8Chars = new byte[Encoding.UTF8.GetByteCount(managedString) + 1];
+		Encoding.UTF8.GetBytes( managedString, 0, managedString.Length, utf8Chars, 0 );
+		// The full array is copied, including the terminator.
+		Marshal.Copy(utf8Chars, 0, nativeUtf8, utf8Chars.Length);
 	}
+	/// <summary>
+	/// Decodes UTF-8 from unmanaged memory into a managed string. With length 0 the text must be
+	/// zero-terminated, and the terminator is not included in the result. With a positive length
+	/// exactly that many bytes are decoded, and no terminator is needed or looked for. The memory
+	/// is only read here and is never freed, so ownership stays with whoever allocated it.
+	/// </summary>
+	public static string StringFromNativeUtf8(IntPtr nativeUtf8, int length = 0)
+	{
+		int len = 0;
+		// Zero doubles as "not given". A caller holding a buffer whose real length is 0 therefore
+		// gets a terminator scan instead, which reads until the first zero byte in memory.
+		if (length == 0)
+		{
+			while (Marshal.ReadByte(nativeUtf8, len) != 0) ++len;
+		} else len = length;
+		// A zero-length result, from an immediate terminator, gives an empty array and an empty
+		// string.
+		byte[] buffer = new byte[len];
+		Marshal.Copy(nativeUtf8, buffer, 0, buffer.Length);
+		return Encoding.UTF8.GetString(buffer, 0, buffer.Length);
+	}
+	/// <summary>
+	/// Always throws; it never returns normally. The message embeds AFuncName, so any text passed
+	/// in, including another exception's message, ends up inside this fixed sentence.
+	/// </summary>
+	public static void LibCallError(string AFuncName)
+	{
+		throw new Exception( String.Format("Error while calling library function {0}!", AFuncName));
+	}
+	/// <summary>
+	/// Reads the interface identifier exported by the native library and compares it with the one
+	/// this binding was written against. All the DllImport signatures in this class assume that
+	/// exact interface, so a mismatched library would be called with wrong argument layouts. Run
+	/// this before any other entry point.
+	/// </summary>
+	public static bool LibCheck()
+	{
+		bool result = false;
+		try {
+			// GetLibGUID returns a pointer to zero-terminated UTF-8. The pointer is only read here
+			// and is not freed. A missing "oi-runtime" native library surfaces at this first call
+			// as DllNotFoundException, which the catch below turns into the same error path.
+			string GUID = StringFromNativeUtf8(GetLibGUID());
+			// The comparison is an exact, case-sensitive ordinal string match. A different letter
+			// case or surrounding braces from the library counts as incompatible.
+			if (GUID!="F3C093C0-035B-4C33-BB28-C1FDE270D3B5")
+			{
+				throw new Exception( "Incompatible library interface!");
+			}
+			result = true;
+		}
+		catch (Exception e) {
+			// Any failure, whether a mismatch or an exception from loading or reading the library,
+			// is rethrown through LibCallError as a plain Exception carrying the original message.
+			// The original exception type and stack are not kept.
+			LibCallError( e.Message);
+		}
+		// Reached only when the check passed, because every other path throws inside LibCallError.
+		return result;
+	}
+}
 }
