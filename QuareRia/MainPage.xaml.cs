@@ -137,7 +137,7 @@ namespace QuareRia
         // Connection settings handlers
         //
 
-        private string GetIpAdresssForEdit(int profileIdx)
+        private string GetIpAddressForEdit(int profileIdx)
         {
             var ipAddress = CrossSettings.Current.GetIpAddress(profileIdx);
 
@@ -154,8 +154,8 @@ namespace QuareRia
             // Stored profile numbers are 1-based while picker indices start at 0.
             PickerCommProfile.SelectedIndex = CrossSettings.Current.GetCommProfile() - 1;
 
-            EditIpAddressP1.Text = GetIpAdresssForEdit(1);
-            EditIpAddressP2.Text = GetIpAdresssForEdit(2);
+            EditIpAddressP1.Text = GetIpAddressForEdit(1);
+            EditIpAddressP2.Text = GetIpAddressForEdit(2);
 
             EditPortP1.Text = CrossSettings.Current.GetPort(1).ToString();
             EditPortP2.Text = CrossSettings.Current.GetPort(2).ToString();

@@ -57,7 +57,7 @@ namespace QuareRia.Droid
 			PlotViewRenderer.Init();
 
 			// Instantiate our mobile app and its necessary services
-			LoadApplication(new App(new AndroidPlatfromServices(this.ApplicationContext)));
+			LoadApplication(new App(new AndroidPlatformServices(this.ApplicationContext)));
 
 			// Force the stats widget to update after the app opens if its timer is not running.
 		    if (StatsWidgetProvider.widgetTimer == null)
@@ -76,11 +76,11 @@ namespace QuareRia.Droid
 			Java.Lang.JavaSystem.LoadLibrary("appcodecsc-scf");        
 		}
 
-		public class AndroidPlatfromServices : IPlatformServices
+		public class AndroidPlatformServices : IPlatformServices
 		{
             Android.Content.Context context;
 
-			public AndroidPlatfromServices ( Android.Content.Context context )
+			public AndroidPlatformServices ( Android.Content.Context context )
             {
                 this.context = context;
 			}

@@ -173,22 +173,22 @@ namespace QuareRia.Views
         static void FitChartColumns(PlotView plotView, string columnLabelTemplate, PlotModel modelMain, PlotModel modelAdditional)
         {
             // fit 5 items
-            double heightLabel = App.PlatformServices.MeasureText("MMMMMM", modelMain.DefaultFontSize, modelMain.DefaultFont).Width + modelMain.Padding.Left + modelMain.Padding.Right;
+            double labelWidth = App.PlatformServices.MeasureText("MMMMMM", modelMain.DefaultFontSize, modelMain.DefaultFont).Width + modelMain.Padding.Left + modelMain.Padding.Right;
             var measureTxt = App.PlatformServices.MeasureText(columnLabelTemplate, modelMain.DefaultFontSize, modelMain.DefaultFont);
 
             // With a second model only three series stack side by side per category (2 or 3 on
             // each chart); the single week chart holds all five.
             int itemCount = 3;
             if (modelAdditional == null) itemCount = 5;
-            var fiveItemsSize = measureTxt.Width * itemCount;
+            var groupSize = measureTxt.Width * itemCount;
             // Adds the axis gap on both sides of the group, matching GapWidth 0.15. Example: a
             // label 40 units wide times 3 items is 120, plus 2 × 18 gives 156 per category.
-            fiveItemsSize = fiveItemsSize + (fiveItemsSize * 0.15) * 2;
+            groupSize = groupSize + (groupSize * 0.15) * 2;
 
             // The width left after the value axis labels, divided by the width of one category
             // group, gives how many categories fit. The axis then starts at -0.5, so the first
             // column is never cut off.
-            var itemsToShow = (plotView.Width - heightLabel) / fiveItemsSize;
+            var itemsToShow = (plotView.Width - labelWidth) / groupSize;
 
             modelMain.Axes[0].Zoom(-0.5, itemsToShow);
             if (modelAdditional != null)
@@ -356,10 +356,10 @@ namespace QuareRia.Views
         {
             // Works the same way by month: index 0 is the month of yesterday, index 11 is eleven
             // months before it.
-            int selMth = (int)Math.Ceiling(arg);
-            DateTime selMth2 = now.AddDays(-1);
-            selMth2 = selMth2.AddMonths(-selMth);
-            return selMth2.ToString("MM-yyyy");
+            int monthsBack = (int)Math.Ceiling(arg);
+            DateTime month = now.AddDays(-1);
+            month = month.AddMonths(-monthsBack);
+            return month.ToString("MM-yyyy");
         }
         void PrepareGrid(int rowCount)
         {

@@ -73,7 +73,7 @@ namespace QuareRia.Droid.Widget
                 UpdateWidgetViews(App.DataItems, views, appWidgetManager, appWidgetIds);
 
                 MainActivity.InitRuntimeLibrary();
-                App.InitializeCommManager(new MainActivity.AndroidPlatfromServices(null));
+                App.InitializeCommManager(new MainActivity.AndroidPlatformServices(null));
                 // The handlers are added on every OnUpdate, so repeated updates on the same
                 // manager stack up log handlers.
                 if (App.commManager != null)
