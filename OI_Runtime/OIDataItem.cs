@@ -16,13 +16,13 @@ namespace OI_Runtime {
     /// finalization. Only a zero handle makes the runtime create a new item, so passing a handle
     /// that something else also destroys would destroy it twice.
     /// </summary>
-    public OIDataItem(long AInterfaceHandle = (long)0) {
+    public OIDataItem(long AInterfaceHandle = 0) {
       try {
         FItemHandle = AInterfaceHandle;
         // When creation fails, FItemHandle keeps whatever the out parameter left in it and the
         // constructor still completes, because the exception is caught and reported rather than
         // rethrown.
-        if (FItemHandle == (long)0 && !OIDataItemCreate(out FItemHandle)) { throw new Exception("OIDataItemCreate"); }
+        if (FItemHandle == 0 && !OIDataItemCreate(out FItemHandle)) { throw new Exception("OIDataItemCreate"); }
       } catch (Exception Err) { LibCallError(Err.Message); }
     }
     /// <summary>
@@ -36,7 +36,7 @@ namespace OI_Runtime {
     /// </summary>
     public virtual void Dispose() {
       try {
-        if (FItemHandle != (long)0) {
+        if (FItemHandle != 0) {
           // If the native destroy fails, the error is reported and the handle stays nonzero, so a
           // later Dispose or the finalizer will try to destroy it again.
           if (!OIDataItemDestroy(FItemHandle)) { throw new Exception("OIDataItemDestroy"); }

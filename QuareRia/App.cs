@@ -111,7 +111,7 @@ namespace QuareRia
         {
             get
             {
-                return commManager != null ? true : false;
+                return commManager != null;
                 }
         }
 

@@ -427,8 +427,8 @@ namespace QuareRia.Runtime
         private void CreatePhaseStats()
         {
             // day statistics
-            var baseAttrib = (PhaseStatAttribute)GetType().GetProperty("StatDayPhase").GetAttribute<PhaseStatAttribute>();
-            StatDayPhase = new PhaseStat[baseAttrib.ItemCount]; ;
+            var baseAttrib = GetType().GetProperty("StatDayPhase").GetAttribute<PhaseStatAttribute>();
+            StatDayPhase = new PhaseStat[baseAttrib.ItemCount];
             for (int i = 0; i < baseAttrib.ItemCount; i++)
             {
                 // Indexes 0 to 2 are the three phases, and index 3 and above map to the sTotal
@@ -438,7 +438,7 @@ namespace QuareRia.Runtime
             }
 
             // days statistics
-            var baseAttrib2 = (PhaseStatAttribute)GetType().GetProperty("StatDaysPhase").GetAttribute<PhaseStatAttribute>();
+            var baseAttrib2 = GetType().GetProperty("StatDaysPhase").GetAttribute<PhaseStatAttribute>();
             StatDaysPhase = new PhaseStat[baseAttrib2.ItemCount, baseAttrib2.ItemSubCount];
             for (int i = 0; i < baseAttrib2.ItemCount; i++)
             {
@@ -453,10 +453,10 @@ namespace QuareRia.Runtime
             }
 
             // month statistics
-            var baseAttrib3 = (PhaseStatAttribute)GetType().GetProperty("StatMonthPhase").GetAttribute<PhaseStatAttribute>();
+            var baseAttrib3 = GetType().GetProperty("StatMonthPhase").GetAttribute<PhaseStatAttribute>();
             // The month array length comes from the attribute's ItemCount, which is 24. Each entry
             // maps straight to asMonth[i] with no phase split.
-            StatMonthPhase = new PhaseStat[baseAttrib3.ItemCount]; ;
+            StatMonthPhase = new PhaseStat[baseAttrib3.ItemCount];
             for (int i = 0; i < baseAttrib3.ItemCount; i++)
             {
                 string symbol = baseAttrib3.Symbol.ReplaceFirst("%d", i.ToString());

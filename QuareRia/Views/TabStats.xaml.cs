@@ -226,8 +226,7 @@ namespace QuareRia.Views
       for (int i = 0; i < 32; ++i)
       {
         var date = now.AddDays(-i);
-        var list = $"{date:d}";
-        PickerStatsDay.Items.Add(list);
+        PickerStatsDay.Items.Add($"{date:d}");
       }
 
       // Raises SelectedIndexChanged and binds today's values.

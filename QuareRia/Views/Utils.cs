@@ -155,7 +155,7 @@ namespace QuareRia.Views
         /// <summary>
         /// Convert function
         /// </summary>
-        @Func<object,object> function;
+        Func<object,object> function;
 
         /// <summary>
         /// Default constructor

@@ -371,11 +371,11 @@ namespace QuareRia.Droid.Widget
             var ratio = chartSizePx / maxValue;
 
             chartPaint.Color = Views.Utils.ColorStatsProduced.ToAndroidColor();
-            canvas.DrawRect(start, (float)((chartSizePx - produced * ratio)), start + chartSizePx*0.09f, chartSizePx, chartPaint);
+            canvas.DrawRect(start, (float)(chartSizePx - produced * ratio), start + chartSizePx*0.09f, chartSizePx, chartPaint);
             start += chartSizePx * 0.12f;
             
             chartPaint.Color = Views.Utils.ColorStatsSurplus.ToAndroidColor();
-            canvas.DrawRect(start, (float)((chartSizePx - surplus * ratio)), start + chartSizePx * 0.09f, chartSizePx, chartPaint);
+            canvas.DrawRect(start, (float)(chartSizePx - surplus * ratio), start + chartSizePx * 0.09f, chartSizePx, chartPaint);
         }
     }
 
