@@ -534,7 +534,7 @@ public class LibInvoke
 			string GUID = StringFromNativeUtf8(GetLibGUID());
 			// The comparison is an exact, case-sensitive ordinal string match. A different letter
 			// case or surrounding braces from the library counts as incompatible.
-			if (GUID!="F3C093C0-035B-4C33-BB28-C1FDE270D3B5")
+			if (GUID!=Global.cLibGUID)
 			{
 				throw new Exception( "Incompatible library interface!");
 			}

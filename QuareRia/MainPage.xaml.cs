@@ -142,7 +142,7 @@ namespace QuareRia
             var ipAddress = CrossSettings.Current.GetIpAddress(profileIdx);
 
             // A stored address of IPAddress.None is shown as a default address for editing.
-            return ipAddress == IPAddress.None ? "192.168.2.200" : ipAddress.ToString();
+            return ipAddress == IPAddress.None ? Consts.DefaultIpAddress : ipAddress.ToString();
         }
 
         private void OnShowSettingsClicked(object sender, EventArgs e)

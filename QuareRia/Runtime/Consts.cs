@@ -40,7 +40,7 @@ namespace QuareRia.Runtime
         public const int StatsCount = 4; // measured categories
 
         /// <summary>
-        /// Amp seconds over 3600 gives amp hours, e.g. 7200 becomes 2.
+        /// Seconds per hour: kW·s over 3600 gives kWh, e.g. 7200 becomes 2.
         /// </summary>
         public const int EnergyDivider = 3600; // divider for converting AS to kWh
 

@@ -118,87 +118,87 @@ namespace QuareRia.Runtime
         public OI_Runtime.OIDataItem EncPresent { get; private set; }
 
         /// <summary>Output actual power (Reading from SelveTro display)</summary>
-        [DataItemArray(14, "OutputActPower", "../src/control.c@s.auOutput[%d].lActPower", 0.01, 2, "kW")]
+        [DataItemArray(Consts.OutputCount, "OutputActPower", "../src/control.c@s.auOutput[%d].lActPower", 0.01, 2, "kW")]
         public OI_Runtime.OIDataItem[] OutputActPower { get; private set; }
 
         /// <summary>Output actual energy (Reading from SelveTro display)</summary>
-        [DataItemArray(14, "OutputEnergy", "../src/control.c@s.auOutput[%d].lActEnergy", 0.01 / 3600, 2, "kWh")]
+        [DataItemArray(Consts.OutputCount, "OutputEnergy", "../src/control.c@s.auOutput[%d].lActEnergy", 0.01 / Consts.EnergyDivider, 2, "kWh")]
         public OI_Runtime.OIDataItem[] OutputEnergy { get; private set; }
 
         /// <summary>Output user defined name</summary>
-        [DataItemArray(14, "OutputName", "../src/control.c@s.auOutput[%d].aDesc", OI_Runtime.TOIItemFormat.oidfAscii, OI_Runtime.TOIItemDataType.oidtU8, 16)]
+        [DataItemArray(Consts.OutputCount, "OutputName", "../src/control.c@s.auOutput[%d].aDesc", OI_Runtime.TOIItemFormat.oidfAscii, OI_Runtime.TOIItemDataType.oidtU8, 16)]
         public OI_Runtime.OIDataItem[] OutputName { get; private set; }
 
         /// <summary>Output is active (true)</summary>
-        [DataItemArray(14, "OutputActive", "../src/control.c@s.auOutput[%d].yActive")]
+        [DataItemArray(Consts.OutputCount, "OutputActive", "../src/control.c@s.auOutput[%d].yActive")]
         public OI_Runtime.OIDataItem[] OutputActive { get; private set; }
 
         /// <summary>Output controlled by CW device (true)</summary>
-        [DataItemArray(14, "OutputCW", "../src/control.c@s.auOutput[%d].yCW")]
+        [DataItemArray(Consts.OutputCount, "OutputCW", "../src/control.c@s.auOutput[%d].yCW")]
         public OI_Runtime.OIDataItem[] OutputCW { get; private set; }
 
         /// <summary>Output forced (true)</summary>
-        [DataItemArray(14, "OutputEnforced", "../src/control.c@s.auOutput[%d].yEnforced")]
+        [DataItemArray(Consts.OutputCount, "OutputEnforced", "../src/control.c@s.auOutput[%d].yEnforced")]
         public OI_Runtime.OIDataItem[] OutputEnforced { get; private set; }
 
         /// <summary>Output is restricted (limited percentage from nominal) (true)</summary>
-        [DataItemArray(14, "OutputRestricted", "../src/control.c@s.auOutput[%d].yRestricted")]
+        [DataItemArray(Consts.OutputCount, "OutputRestricted", "../src/control.c@s.auOutput[%d].yRestricted")]
         public OI_Runtime.OIDataItem[] OutputRestricted { get; private set; }
 
         /// <summary>Output is measured by ANDI device (true)</summary>
-        [DataItemArray(14, "OutputAndiMeasured", "../src/control.c@s.auOutput[%d].yANDIMeasured")]
+        [DataItemArray(Consts.OutputCount, "OutputAndiMeasured", "../src/control.c@s.auOutput[%d].yANDIMeasured")]
         public OI_Runtime.OIDataItem[] OutputAndiMeasured { get; private set; }
 
         /// <summary>Input AC phases power</summary>
-        [DataItemArray(7, "InputPower", "../src/control.c@s.auInput[%d].lPower", 0.01, 2, "kW")]
+        [DataItemArray(Consts.InputCount, "InputPower", "../src/control.c@s.auInput[%d].lPower", 0.01, 2, "kW")]
         public OI_Runtime.OIDataItem[] InputPower { get; private set; }
 
         /// <summary>Input AC phases energy</summary>
-        [DataItemArray(7, "InputEnergy", "../src/control.c@s.auInput[%d].lEnergy", 0.01, 2, "kWh")]
+        [DataItemArray(Consts.InputCount, "InputEnergy", "../src/control.c@s.auInput[%d].lEnergy", 0.01, 2, "kWh")]
         public OI_Runtime.OIDataItem[] InputEnergy { get; private set; }
 
         /// <summary>Input AC phases user defined name</summary>
-        [DataItemArray(7, "InputName", "../src/control.c@s.auInput[%d].aDesc", OI_Runtime.TOIItemFormat.oidfAscii, OI_Runtime.TOIItemDataType.oidtU8, 16)]
+        [DataItemArray(Consts.InputCount, "InputName", "../src/control.c@s.auInput[%d].aDesc", OI_Runtime.TOIItemFormat.oidfAscii, OI_Runtime.TOIItemDataType.oidtU8, 16)]
         public OI_Runtime.OIDataItem[] InputName { get; private set; }
 
         /// <summary>Input AC phases function / type</summary>
-        [DataItemArray(7, "InputFunction", "../src/control.c@s.auInput[%d].yFunc")]
+        [DataItemArray(Consts.InputCount, "InputFunction", "../src/control.c@s.auInput[%d].yFunc")]
         public OI_Runtime.OIDataItem[] InputFunction { get; private set; }
 
         /// <summary>DQ1-4 temperature array</summary>
-        [DataItemArray(4, "DQ", "../src/ds18b20.c@alTemps[%d]", 0.1, 1, "°C")]
+        [DataItemArray(Consts.DQCount, "DQ", "../src/ds18b20.c@alTemps[%d]", 0.1, 1, "°C")]
         public OI_Runtime.OIDataItem[] DQ { get; private set; }
 
         /// <summary>DQ1-4 user defined name array</summary>
-        [DataItemArray(4, "DQName", "../src/control.c@s.auDQ[%d].aDesc", OI_Runtime.TOIItemFormat.oidfAscii, OI_Runtime.TOIItemDataType.oidtU8, 16)]
+        [DataItemArray(Consts.DQCount, "DQName", "../src/control.c@s.auDQ[%d].aDesc", OI_Runtime.TOIItemFormat.oidfAscii, OI_Runtime.TOIItemDataType.oidtU8, 16)]
         public OI_Runtime.OIDataItem[] DQLabel { get; private set; }
 
         /// <summary>Day statistic values - output energy</summary>
-        [DataItemArray(14, "StatDayOutputEnergy", "../src/control.c@s.sStat.sDay.alOutEnergy[%d]", 0.01 / 3600, 2, "kWh")]
+        [DataItemArray(Consts.OutputCount, "StatDayOutputEnergy", "../src/control.c@s.sStat.sDay.alOutEnergy[%d]", 0.01 / Consts.EnergyDivider, 2, "kWh")]
         public OI_Runtime.OIDataItem[] StatDayOutputEnergy { get; private set; }
 
         /// <summary>Day statistic values - ANDI Inputr energy</summary>
-        [DataItemArray(4, "StatDayAndiInputEnergy", "../src/control.c@s.sStat.sDay.alInEnergy[%d]", 0.01 / 3600, 2, "kWh")]
+        [DataItemArray(Consts.AndiCount, "StatDayAndiInputEnergy", "../src/control.c@s.sStat.sDay.alInEnergy[%d]", 0.01 / Consts.EnergyDivider, 2, "kWh")]
         public OI_Runtime.OIDataItem[] StatDayAndiInputEnergy { get; private set; }
 
         /// <summary>31 day statistic values - output energy</summary>
-        [DataItemArrayDim2(31, 14, "StatDaysOutputEnergy", "../src/control.c@s.sStat.asDay[%d].alOutEnergy[%d]", 0.01, 2, "kWh")]
+        [DataItemArrayDim2(Consts.StatsDayCount, Consts.OutputCount, "StatDaysOutputEnergy", "../src/control.c@s.sStat.asDay[%d].alOutEnergy[%d]", 0.01, 2, "kWh")]
         public OI_Runtime.OIDataItem[,] StatDaysOutputEnergy { get; private set; }
 
         /// <summary>31 day statistic values - ANDI Inputr energy</summary>
-        [DataItemArrayDim2(31, 4, "StatDaysAndiInputEnergy", "../src/control.c@s.sStat.asDay[%d].alInEnergy[%d]", 0.01, 2, "kWh")]
+        [DataItemArrayDim2(Consts.StatsDayCount, Consts.AndiCount, "StatDaysAndiInputEnergy", "../src/control.c@s.sStat.asDay[%d].alInEnergy[%d]", 0.01, 2, "kWh")]
         public OI_Runtime.OIDataItem[,] StatDaysAndiInputEnergy { get; private set; }
 
         /// <summary>Day statistic values - phase surplus</summary>
-        [PhaseStatAttribute(4, "StatDayPhase", "../src/control.c@s.sStat.sDay.", 0.01 / 3600, 2, "kWh")]
+        [PhaseStatAttribute(Consts.StatsPhaseCount, "StatDayPhase", "../src/control.c@s.sStat.sDay.", 0.01 / Consts.EnergyDivider, 2, "kWh")]
         public PhaseStat[] StatDayPhase { get; private set; }
 
         /// <summary>31 day statistic values - phase surplus</summary>
-        [PhaseStatAttribute(31, 4, "StatDaysPhase", "../src/control.c@s.sStat.asDay[%d].", 0.01, 2, "kWh")]
+        [PhaseStatAttribute(Consts.StatsDayCount, Consts.StatsPhaseCount, "StatDaysPhase", "../src/control.c@s.sStat.asDay[%d].", 0.01, 2, "kWh")]
         public PhaseStat[,] StatDaysPhase { get; private set; }
 
         /// <summary>12 month statistic values - phase surplus</summary>
-        [PhaseStatAttribute(24, "StatMonthPhase", "../src/control.c@s.sStat.asMonth[%d].", 0.01, 2, "kWh")]
+        [PhaseStatAttribute(Consts.StatsMonthCount, "StatMonthPhase", "../src/control.c@s.sStat.asMonth[%d].", 0.01, 2, "kWh")]
         public PhaseStat[] StatMonthPhase { get; private set; }
 
         #endregion
@@ -433,7 +433,7 @@ namespace QuareRia.Runtime
             {
                 // Indexes 0 to 2 are the three phases, and index 3 and above map to the sTotal
                 // block. With ItemCount 4, this gives three phase entries and one total.
-                string symbol = baseAttrib.Symbol + (i < 3 ? $"asPhases[{i}]." : "sTotal.");
+                string symbol = baseAttrib.Symbol + (i < Consts.PhaseCount ? $"asPhases[{i}]." : "sTotal.");
                 StatDayPhase[i] = CreatePhaseStatFromAttribute(baseAttrib.ShallowCopy(), symbol);
             }
 
@@ -447,7 +447,7 @@ namespace QuareRia.Runtime
                     // Only the day index is put into the template here. The phase or total suffix
                     // is added after it, so the template must contain exactly one "%d".
                     string symbol1 = baseAttrib2.Symbol.ReplaceFirst("%d", i.ToString());
-                    string symbol2 = j < 3 ? $"asPhases[{j}]." : "sTotal.";
+                    string symbol2 = j < Consts.PhaseCount ? $"asPhases[{j}]." : "sTotal.";
                     StatDaysPhase[i, j] = CreatePhaseStatFromAttribute(baseAttrib2.ShallowCopy(), symbol1 + symbol2);
                 }
             }
@@ -472,9 +472,8 @@ namespace QuareRia.Runtime
             // This needs fullItems. Without it, Description is null and this line would throw.
             Description.AllValuesAsText = "";
 
-            // The count of 14 is hard-coded and must match the DataItemArray count on OutputName,
-            // or the index goes out of range.
-            for (int i = 0; i < 14; i++)
+            // OutputName holds Consts.OutputCount items, the count its DataItemArray attribute gives.
+            for (int i = 0; i < Consts.OutputCount; i++)
             {
                 OutputName[i].AllValuesAsText = "";
             }

@@ -218,12 +218,12 @@ namespace QuareRia.Views
             for (int phaseIdx = 0; phaseIdx < PhaseStatPropCount; phaseIdx++)
             {
                 listData[phaseIdx] = new List<ColumnItem>();
-                for (int item = 0; item < 31; item++)
+                for (int item = 0; item < Consts.StatsDayCount; item++)
                 {
                     // Second index 3 picks the summed L1+L2+L3 entry, the same slot BuildDayCharts
                     // uses for totalPhase. The first index is days back from yesterday, so 31 days
                     // are read and must be present.
-                    listData[phaseIdx].Add(new ColumnItem() { Value = dataItems.StatDaysPhase[item, 3].GetFinalValue(phaseIdx) });
+                    listData[phaseIdx].Add(new ColumnItem() { Value = dataItems.StatDaysPhase[item, Consts.PhaseCount].GetFinalValue(phaseIdx) });
                 }
             }
 
@@ -256,10 +256,10 @@ namespace QuareRia.Views
                 }
             }
 
-            chartModel.Axes.Add(CreateDateCategoryAxis(31, DateTimeAxisFormatter, 1));
+            chartModel.Axes.Add(CreateDateCategoryAxis(Consts.StatsDayCount, DateTimeAxisFormatter, 1));
             chartModel.Axes.Add(CreateDefaultValueAxis());
 
-            chartModelCons.Axes.Add(CreateDateCategoryAxis(31, DateTimeAxisFormatter, 1));
+            chartModelCons.Axes.Add(CreateDateCategoryAxis(Consts.StatsDayCount, DateTimeAxisFormatter, 1));
             chartModelCons.Axes.Add(CreateDefaultValueAxis());
 
             chartModel.Axes[0].Zoom(-0.5, 5);
@@ -291,11 +291,11 @@ namespace QuareRia.Views
             for (int phaseIdx = 0; phaseIdx < PhaseStatPropCount; phaseIdx++)
             {
                 listData[phaseIdx] = new List<ColumnItem>();
-                for (int item = 0; item < 7; item++)
+                for (int item = 0; item < Consts.StatsWeekCount; item++)
                 {
                     // Reads the last seven days of totals, in the same day order as the monthly
                     // chart.
-                    listData[phaseIdx].Add(new ColumnItem() { Value = dataItems.StatDaysPhase[item, 3].GetFinalValue(phaseIdx) });
+                    listData[phaseIdx].Add(new ColumnItem() { Value = dataItems.StatDaysPhase[item, Consts.PhaseCount].GetFinalValue(phaseIdx) });
                 }
             }
             ColumnSeries[] columnSeries = new ColumnSeries[PhaseStatPropCount];
@@ -313,7 +313,7 @@ namespace QuareRia.Views
                 chartModel.Series.Add(columnSeries[phaseIdx]);
             }
 
-            var dateAxis = CreateDateCategoryAxis(7, DateTimeAxisFormatter, 1);
+            var dateAxis = CreateDateCategoryAxis(Consts.StatsWeekCount, DateTimeAxisFormatter, 1);
             var valueAxis = CreateDefaultValueAxis();
 
             chartModel.Axes.Add(dateAxis);
@@ -431,7 +431,7 @@ namespace QuareRia.Views
             GridMain.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
             var phases = TabStats.Phases;
-            var totalPhase = phases[3];
+            var totalPhase = phases[Consts.PhaseCount];
 
             // totalPhase is null for the combined chart, and the per-phase charts are drawn
             // against the total.

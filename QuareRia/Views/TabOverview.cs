@@ -17,11 +17,11 @@ namespace QuareRia.Views
 		/// Room for 14 outputs. The first 8 are always shown, and indices 8 to 13 depend on
 		/// EncPresent.
 		/// </summary>
-		private CtrlTitleWithStates[] labOutputTitles = new CtrlTitleWithStates[14];
-		private Label[] labOutputPowerValues = new Label[14];
-		private Label[] labOutputPowerTypes = new Label[14];
-		private Label[] labOutputEnergyValues = new Label[14];
-		private Label[] labInputEnergyValues = new Label[4];
+		private CtrlTitleWithStates[] labOutputTitles = new CtrlTitleWithStates[Consts.OutputCount];
+		private Label[] labOutputPowerValues = new Label[Consts.OutputCount];
+		private Label[] labOutputPowerTypes = new Label[Consts.OutputCount];
+		private Label[] labOutputEnergyValues = new Label[Consts.OutputCount];
+		private Label[] labInputEnergyValues = new Label[Consts.AndiCount];
 
 		public TabOverview() // konstruktor
 		{
@@ -77,7 +77,7 @@ namespace QuareRia.Views
 			};
 
 			// input function handlers
-			for (var i = 3; i < DI.InputFunction.Length; i++)
+			for (var i = Consts.Andi1Index; i < DI.InputFunction.Length; i++)
 			{
 				// Each input's function decides whether it shows power or temperature and whether
 				// its energy label is visible.
@@ -89,7 +89,7 @@ namespace QuareRia.Views
 			DateTimeUpdateHandler(null);
 
 			// create output title CtrlTitleWithStates as well as all relevant labels
-			for (int i = 0; i < 14; i++)
+			for (int i = 0; i < Consts.OutputCount; i++)
 			{
 				var outputTitle = Utils.GetOutputName(i);
 
@@ -114,7 +114,7 @@ namespace QuareRia.Views
 				labOutputPowerTypes[i].HorizontalOptions = LayoutOptions.End;
 
 				// set output-9 to 14 invisible
-				if (i >= 8)
+				if (i >= Consts.IntOutputCount)
 				{
 					labOutputTitles[i].IsVisible = false;
 					labOutputPowerValues[i].IsVisible = false;
@@ -145,13 +145,13 @@ namespace QuareRia.Views
 			}
 
 			// for single input energy value labels
-			for (var i = 3; i < 7; i++)
+			for (var i = Consts.Andi1Index; i < Consts.InputCount; i++)
 			{
 				GridAndi.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 				var row = GridAndi.RowDefinitions.Count - 1;
 				var title = Utils.CreateDataViewTitleLabel("");
 				var powerL = Utils.CreateDataViewValueLabel();
-				var energyL = labInputEnergyValues[i - 3] = Utils.CreateDataViewValueLabel();
+				var energyL = labInputEnergyValues[i - Consts.Andi1Index] = Utils.CreateDataViewValueLabel();
 
 				Binding.BindAsNamedItem(DI.InputName[i], title, Utils.GetInputName(i));
 				Binding.BindValueTo2Colors(Binding.BindToLabel(DI.InputPower[i], powerL, BindingType.AsTextWithUnit));
@@ -180,7 +180,7 @@ namespace QuareRia.Views
 			// timer for output power label blinking
 			Device.StartTimer(TimeSpan.FromSeconds(1), () =>
 			{
-				for (int i = 0; i < 14; i++)
+				for (int i = 0; i < Consts.OutputCount; i++)
 				{
 					HandleOutputActPowerChanged(DI.OutputActPower[i]);
 				}
@@ -232,7 +232,7 @@ namespace QuareRia.Views
 			var index = item.GetArrayItemIndexFromTitle();
 
 			if (item.ValueAsInt != 0) // measured power (via andi)
-				labOutputPowerTypes[index].Text = $"ANDI{item.ValueAsInt - 3 + 1}";
+				labOutputPowerTypes[index].Text = $"ANDI{item.ValueAsInt - Consts.Andi1Index + 1}";
 			else // calculated power
 				labOutputPowerTypes[index].Text = Loc.assumed_power;
 		}
@@ -243,10 +243,10 @@ namespace QuareRia.Views
 			var index = item.GetArrayItemIndexFromTitle();
 			// Function 0 or 1 means the input counts energy. Any other value makes it a
 			// temperature input.
-			var itemIsEnergy = (item.ValueAsInt == 0) || (item.ValueAsInt == 1);
+			var itemIsEnergy = (item.ValueAsInt == Consts.InputFuncIMeas) || (item.ValueAsInt == Consts.InputFuncDigital);
 
 			// Only inputs 3 to 6 have energy labels, stored at index - 3.
-			labInputEnergyValues[index - 3].IsVisible = itemIsEnergy;
+			labInputEnergyValues[index - Consts.Andi1Index].IsVisible = itemIsEnergy;
 			DI.InputPower[index].Units = itemIsEnergy ? Loc.kw : Loc.deg_celsius;
 			// A raw 1234 shows as 12.34 kW when energy is counted, and a raw 215 shows as 21.5 °C
 			// otherwise.
@@ -260,7 +260,7 @@ namespace QuareRia.Views
 		// when encweb data are aviable or not: show outputs 9 - 14
 		public void HandleEncPresentChanged(bool present)
 		{
-			for (var i = 8; i < 14; i++)
+			for (var i = Consts.IntOutputCount; i < Consts.OutputCount; i++)
 			{
 				labOutputTitles[i].IsVisible = present;
 				labOutputPowerValues[i].IsVisible = present;

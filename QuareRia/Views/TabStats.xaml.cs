@@ -37,8 +37,8 @@ namespace QuareRia.Views
     DataItems DI;
 
     public static DataItems.PhaseStat[] Phases { get; private set; }
-    Label[] labOutputTitles = new Label[14];
-    Label[] labOutputValues = new Label[14];
+    Label[] labOutputTitles = new Label[Consts.OutputCount];
+    Label[] labOutputValues = new Label[Consts.OutputCount];
 
     public TabStats()
     {
@@ -47,7 +47,7 @@ namespace QuareRia.Views
 
       // compose the rows of the "Outputs" grid: two outputs per row
 
-      for (int i = 0; i < 14; ++i)
+      for (int i = 0; i < Consts.OutputCount; ++i)
       {
         string outputName = Utils.GetOutputName(i);
         if (i % 2 == 0)
@@ -64,7 +64,7 @@ namespace QuareRia.Views
         labOutputValues[i] = Utils.CreateDataViewValueLabel();
 
         // Outputs 8..13 start hidden; HandleEncPresentChanged shows them.
-        if (i >= 8)
+        if (i >= Consts.IntOutputCount)
         {
           labOutputTitles[i].IsVisible = false;
           labOutputValues[i].IsVisible = false;
@@ -78,9 +78,9 @@ namespace QuareRia.Views
       }
 
       // Inputs 3..6 feed the labels LabInput1Label..LabInput4Label, so the label number is i - 2.
-      for (int i = 3; i < 7; ++i)
+      for (int i = Consts.Andi1Index; i < Consts.InputCount; ++i)
       {
-        var labTitle = GridInputs.FindByName<Label>(string.Format("LabInput{0}Label", i - 3 + 1));
+        var labTitle = GridInputs.FindByName<Label>(string.Format("LabInput{0}Label", i - Consts.Andi1Index + 1));
         Binding.BindAsNamedItem(DI.InputName[i], labTitle, Utils.GetInputName(i));
       }
 
@@ -135,7 +135,7 @@ namespace QuareRia.Views
     /// </summary>
     public void HandleEncPresentChanged(bool present)
     {
-      for (int i = 8; i < 14; ++i)
+      for (int i = Consts.IntOutputCount; i < Consts.OutputCount; ++i)
       {
         labOutputTitles[i].IsVisible = present;
         labOutputValues[i].IsVisible = present;
@@ -164,13 +164,13 @@ namespace QuareRia.Views
 
     void BindCurrentValues()
     {
-      for (int i = 0; i < 14; ++i)
+      for (int i = 0; i < Consts.OutputCount; ++i)
       {
         var p = labOutputValues[i];
         Binding.BindValueTo2Colors(Binding.BindToLabel(App.DataItems.StatDayOutputEnergy[i], p, BindingType.AsTextWithUnit));
       }
 
-      for (int i = 0; i < 4; ++i)
+      for (int i = 0; i < Consts.AndiCount; ++i)
       {
         var p = GridInputs.FindByName<Label>($"LabInput{i + 1}");
         Binding.BindValueTo2Colors(Binding.BindToLabel(App.DataItems.StatDayAndiInputEnergy[i], p, BindingType.AsTextWithUnit));
@@ -179,7 +179,7 @@ namespace QuareRia.Views
       // Phases holds L1, L2 and L3 at indexes 0..2 and the total at 3. It is static, so the chart
       // page can read the phases currently shown.
       Phases = App.DataItems.StatDayPhase;
-      var total = Phases[3];
+      var total = Phases[Consts.PhaseCount];
 
       GridPhaseL1.BindToPhase(Phases[0], total, Phases);
       GridPhaseL2.BindToPhase(Phases[1], total, Phases);
@@ -190,13 +190,13 @@ namespace QuareRia.Views
 
     void BindDayValues(int dayIdx)
     {
-      for (int i = 0; i < 14; ++i)
+      for (int i = 0; i < Consts.OutputCount; ++i)
       {
         var p = labOutputValues[i];
         Binding.BindValueTo2Colors(Binding.BindToLabel(App.DataItems.StatDaysOutputEnergy[dayIdx, i], p, BindingType.AsTextWithUnit));
       }
 
-      for (int i = 0; i < 4; ++i)
+      for (int i = 0; i < Consts.AndiCount; ++i)
       {
         var p = GridInputs.FindByName<Label>($"LabInput{i+1}");
         Binding.BindValueTo2Colors(Binding.BindToLabel(App.DataItems.StatDaysAndiInputEnergy[dayIdx, i], p, BindingType.AsTextWithUnit));
@@ -209,7 +209,7 @@ namespace QuareRia.Views
         App.DataItems.StatDaysPhase[dayIdx, 2],
         App.DataItems.StatDaysPhase[dayIdx, 3]
       };
-      var total = Phases[3];
+      var total = Phases[Consts.PhaseCount];
 
       GridPhaseL1.BindToPhase(Phases[0], total, Phases);
       GridPhaseL2.BindToPhase(Phases[1], total, Phases);

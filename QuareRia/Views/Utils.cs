@@ -1,3 +1,4 @@
+using QuareRia.Runtime;
 using ResourceLib;
 using System;
 using Xamarin.Forms;
@@ -65,17 +66,17 @@ namespace QuareRia.Views
         /// </summary>
         public static string GetOutputName(int index)
         {
-            if (index < 6)
+            if (index < Consts.IntSSRCount)
             {
                 return $"{Loc.o_ssr} {index + 1}";
             }
-            else if (index < 8)
+            else if (index < Consts.IntOutputCount)
             {
-                return $"{Loc.o_relay} {index - 6 + 1}";
+                return $"{Loc.o_relay} {index - Consts.IntSSRCount + 1}";
             }
             else
             {
-                return $"{Loc.o_ext} {index - 8 + 1}";
+                return $"{Loc.o_ext} {index - Consts.IntOutputCount + 1}";
             }
         }
 
@@ -84,13 +85,13 @@ namespace QuareRia.Views
         /// </summary>
         public static string GetInputName(int index)
         {
-            if (index < 3)
+            if (index < Consts.Andi1Index)
             {
                 return $"IL{index + 1}";
             }
             else
             {
-                return $"ANDI{index - 3 + 1}";
+                return $"ANDI{index - Consts.Andi1Index + 1}";
             }
         }
 
