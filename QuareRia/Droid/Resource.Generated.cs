@@ -1,6 +1,6 @@
 // The generated half of Resource (what aapt writes into Resource.Designer.cs from Resources/):
 // the ids of the resources the code names and the Styleable field declarations, whose values
-// the first-commit half sets.
+// Resource.Designer.cs sets.
 namespace QuareRia.Droid
 {
     public partial class Resource

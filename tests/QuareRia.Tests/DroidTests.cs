@@ -14,7 +14,7 @@ using Xunit;
 
 namespace QuareRia.Tests
 {
-    /// <summary>The screen jobs, through MainActivity and the pages it shows, as the launcher drives them.</summary>
+    /// <summary>The screens, through MainActivity and the pages it shows, as the launcher drives them.</summary>
     [Collection("Droid")]
     public class DroidTests : IDisposable
     {
