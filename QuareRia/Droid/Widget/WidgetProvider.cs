@@ -103,11 +103,9 @@ namespace QuareRia.Droid.Widget
 
                 // enable alarm to wake up device periodically
                 AlarmManager alarms = (AlarmManager)context.GetSystemService(Context.AlarmService);
-                Intent intent = new Intent(context, typeof(AlarmReceiver));
-                intent.SetAction(WidgetConsts.ActionWakeup);
                 // CancelCurrent replaces any earlier wakeup intent, so repeated updates keep one
                 // alarm, not several.
-                PendingIntent alarmIntent = PendingIntent.GetBroadcast(context, 0, intent, PendingIntentFlags.CancelCurrent);
+                PendingIntent alarmIntent = WakeupIntent(context, PendingIntentFlags.CancelCurrent);
                 // First fires at once, then every 60 seconds of elapsed time, waking a sleeping
                 // device.
                 alarms.SetRepeating(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime(), DebugUpdatePeriodSec * 1000, alarmIntent);
@@ -154,12 +152,18 @@ namespace QuareRia.Droid.Widget
             }
 
             // stop the wakeup alarm that OnUpdate set
-            Intent intent = new Intent(context, typeof(AlarmReceiver));
-            intent.SetAction(WidgetConsts.ActionWakeup);
-            ((AlarmManager)context.GetSystemService(Context.AlarmService)).Cancel(PendingIntent.GetBroadcast(context, 0, intent, PendingIntentFlags.UpdateCurrent));
+            ((AlarmManager)context.GetSystemService(Context.AlarmService)).Cancel(WakeupIntent(context, PendingIntentFlags.UpdateCurrent));
 
             firstUpdate = true; // restart first update stuff
             base.OnDisabled(context);
+        }
+
+        // The wakeup broadcast to AlarmReceiver; OnDisabled cancels the alarm with an equal one.
+        private static PendingIntent WakeupIntent(Context context, PendingIntentFlags flags)
+        {
+            Intent intent = new Intent(context, typeof(AlarmReceiver));
+            intent.SetAction(WidgetConsts.ActionWakeup);
+            return PendingIntent.GetBroadcast(context, 0, intent, flags);
         }
 
         public override void OnAppWidgetOptionsChanged(Context context, AppWidgetManager appWidgetManager, int appWidgetId, Bundle newOptions)
